@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ConfigConstantData : ConfigBase
+{
+    public string key;
+    public string value;
+}

@@ -1,0 +1,7 @@
+public class ConfigMapObjectDungeonData : ConfigMapObjectData
+{
+    public ConfigMapObjectDungeonData()
+    {
+ 
+    }
+}

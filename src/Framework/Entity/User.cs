@@ -1,0 +1,5 @@
+public class User : Singleton<User>
+{
+    public User()
+    { }
+}

@@ -9,4 +9,5 @@ public class ConfigPieceData : ConfigBase
     public int group;
     public int[] scheme;
     public string model;
+    public string skybox;
 }

@@ -10,6 +10,7 @@ public class RewardWindow : SingletonWindow<RewardWindow>
 {
     private GameObject itemTemplate;
 
+    public enum RewardOpenType { SIGN = 2, PURCHASE = 3 }
     private int m_type;
 
     private UILabel _tipLabel;
@@ -796,3 +797,5 @@ public class RewardWindow : SingletonWindow<RewardWindow>
     #endregion
 
 }
+public static class RewardDef { public const int Purchas = 3; }
+public static class EnumRewardWindow { public const int GiftBag = 9; }

@@ -19,11 +19,13 @@ public abstract class IKupaoMode
     {
         Infinite,
         Task,
+        None,
     }
 
     public enum TransmitTypes
     {
         None,
+        Terrain,
         Boss,
         Rainbow
     }

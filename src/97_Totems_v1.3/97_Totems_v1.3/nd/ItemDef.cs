@@ -63,6 +63,7 @@ public class ItemDef
 		ElectricityDrill,
 		CrashCar = 36,
 		Truck,
+		Monster1 = Monster01, Monster5 = Monster05, Rainbow = RewardPortal,
 	}
 	
 	public static bool Use(ConfigItemData cid, bool checkDeduct=true, bool addBuff=true)

@@ -26,6 +26,8 @@ public class GiftBagWindow : SingletonWindow<GiftBagWindow>
         GiftBagType_Tili_AZ = 13,
         GiftBagType_YYJJ_AZ = 14,
     };
+    public enum GiftBagMainWindowGiftType { GiftBagMainWindowGiftType_XinShou = 1, GiftBagMainWindowGiftType_JiYuan }
+    public enum GiftLocationType { User, City, HeroCardWindow, CounsellorWindow, ResultWindow, LevelWindow, MapWindow, RankWindow, DiamondScene, GoldScene, TiliScene, LevelFail, KupaoShop, LevelPass, PurchaseWindow, MetalChangeWindow, LevelInsideWindow, StrengthenCounselorWindow, SpLevelWindow }
 
     private int _currId = 0;
     private Action _onClose = null;

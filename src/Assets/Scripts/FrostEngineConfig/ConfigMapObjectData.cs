@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using UnityEngine;
-using Item;
-using ObstacleAi;
+using static Item;
+using static ObstacleAi;
 
 public class ConfigMapObjectData : ConfigBase
 {

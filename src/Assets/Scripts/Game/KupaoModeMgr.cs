@@ -2,6 +2,7 @@ using System;
 
 public class KupaoModeMgr : IDisposable
 {
+    public static KupaoModeMgr Instance { get { return Module<KupaoModeMgr>.Instance; } }
     IKupaoMode _kupaoMode;
     public IKupaoMode KupaoMode { get { return _kupaoMode; } }
     public bool infiniteMode { get { return _kupaoMode != null ? _kupaoMode.type == IKupaoMode.Types.Infinite : false; } }

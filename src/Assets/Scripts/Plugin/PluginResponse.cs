@@ -161,7 +161,7 @@ public class PluginResponse: MonoBehaviour{
 				break;
 			case PurchaseAction.Action_MonthCardReward:
 				ConfigTipsData configData = ConfigTipsDataMgr.Get(10063);
-				MessageBox.Open(configData.caption, string.Format(configData.content, data.name));
+				MessageBox.Open(configData.caption, string.Format(configData.content, data.name), 0);
 				if(SingletonWindow<MonthCardWindow>.Instance!=null&&SingletonWindow<MonthCardWindow>.Instance.IsOpened)
 					SingletonWindow<MonthCardWindow>.Instance.ReviveForPurchase(data);
 				break;

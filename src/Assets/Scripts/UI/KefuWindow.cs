@@ -1,8 +1,5 @@
 using UnityEngine;
-using Jam;
-using pbGeneral;
 using DG.Tweening; //tweenPos tweenScale
-using CodeStage.AntiCheat.ObscuredTypes; //加密string int等值的类型
 
 //客服
 public class KefuWindow : SingletonWindow<KefuWindow>

@@ -192,7 +192,7 @@ public class KupaoResultWindow : SingletonWindow<KupaoResultWindow>
 
         if (active == true)
         {
-            if (Module<KupaoModeMgr>.Instance.To<KupaoModeInfinite>().type == KupaoModeInfinite.Type.Infinite)
+            if (Module<KupaoModeMgr>.Instance.To<KupaoModeInfinite>().type == KupaoModeInfinite.Types.Infinite)
             {
                 GameData.TaskFinishInfiniteTimes();
             }
@@ -273,7 +273,7 @@ public class KupaoResultWindow : SingletonWindow<KupaoResultWindow>
         share.SetActive(false);
 
         //---------------------任务统计
-        if (Module<KupaoModeMgr>.Instance.To<KupaoModeInfinite>().type == KupaoModeInfinite.Type.Infinite)
+        if (Module<KupaoModeMgr>.Instance.To<KupaoModeInfinite>().type == KupaoModeInfinite.Types.Infinite)
         {
             GameData.TaskRefleshInfiniteScore(EndScore);
         }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using DG.Tweening;
-using Launcher;
 
 /// <summary>
 /// Kupao:  Heads-Up Display窗体

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Snake.Tools;
 
 
 public class HeroFormationWindow :  SingletonWindow<HeroFormationWindow>

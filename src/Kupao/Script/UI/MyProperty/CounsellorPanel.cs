@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using ConfigData;
-using Utils;
 using UnityEngine;
-using Assets.Scripts.Model;
 
 public class CounsellorPanel {
     GameObject go;

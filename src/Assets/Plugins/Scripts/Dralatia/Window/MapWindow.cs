@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Utils;
-using S_TALKINGDATA;
 
 public class MapWindow : SingletonWindow<MapWindow>
 {

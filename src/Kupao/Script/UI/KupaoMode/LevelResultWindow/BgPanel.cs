@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using ConfigData;
-using Assets.Scripts.Model;
-using Pathfinding;
 
 public class LevelResultBgPanel
 {

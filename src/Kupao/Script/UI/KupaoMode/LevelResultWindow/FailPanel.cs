@@ -1,7 +1,4 @@
-using Utils;
 using UnityEngine;
-using Assets.Scripts.Model;
-using ConfigData;
 
 public class LevelResultFailPanel
 {

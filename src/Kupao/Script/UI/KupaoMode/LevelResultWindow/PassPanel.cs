@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System;
-using Utils;
 using UnityEngine;
-using Assets.Scripts.Model;
-using ConfigData;
 
 public class LevelResultPassPanel
 {

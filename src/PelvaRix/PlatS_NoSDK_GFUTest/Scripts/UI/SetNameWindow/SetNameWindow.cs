@@ -53,7 +53,7 @@ public class SetNameWindow : SingletonWindow<SetNameWindow>
         if (Singleton<StopWordFilter>.Instance.HasStopWord(_input.label.text))
         {
             ConfigTipsData cfg = ConfigTipsDataMgr.Get(10003);
-            MessageBox.Open(cfg.caption, cfg.content);
+            MessageBox.Open(cfg.caption, cfg.content, 0);
             return;
         }
 
@@ -61,7 +61,7 @@ public class SetNameWindow : SingletonWindow<SetNameWindow>
         if (byteCount > 16)
         {
             ConfigTipsData cfg = ConfigTipsDataMgr.Get(10004);
-            MessageBox.Open(cfg.caption, cfg.content);
+            MessageBox.Open(cfg.caption, cfg.content, 0);
             return;
         }
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Game;
 using DG.Tweening;
 
 public class KingWindow : SingletonWindow<KingWindow>

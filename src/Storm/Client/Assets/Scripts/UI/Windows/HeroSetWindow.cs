@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Config;
 using DG.Tweening;
 
 public partial class HeroSetWindow : SingletonWindow<HeroSetWindow>
@@ -655,8 +654,8 @@ public class HeroPanel
         lb_name.text = pData.name;
         int curLv = GameData.GetPlayerLevel(pData.id);
         curLv = curLv == 0 ? 1 : curLv;
-        Config.ConfigPlayerLvData cPlayerLv = Config.ConfigPlayerLvDataMgr.GetData(pData.id, curLv);
-        Config.ConfigPlayerLvData mPlayerLv = Config.ConfigPlayerLvDataMgr.GetData(pData.id, Config.ConfigPlayerLvDataMgr.GetMaxLv(pData.id));
+        ConfigPlayerLvData cPlayerLv = ConfigPlayerLvDataMgr.GetData(pData.id, curLv);
+        ConfigPlayerLvData mPlayerLv = ConfigPlayerLvDataMgr.GetData(pData.id, ConfigPlayerLvDataMgr.GetMaxLv(pData.id));
 
         lb_lv.text = curLv.ToString();
         icon.spriteName = pData.icon;

@@ -1,0 +1,9 @@
+/// <summary>
+/// 配置文件：提示框文字
+/// </summary>
+public class ConfigTipsData : ConfigBase
+{
+    public int id;
+    public string caption;
+    public string content;
+}

@@ -1,0 +1,164 @@
+using System.Collections;
+using UnityEngine;
+
+// 窗口：首次打开时把 UI/<Bundle> 实例化到 GUIRoot 的对应层下
+public abstract class WindowBase
+{
+    private WindowDef.LayerType m_layer;
+    private bool m_opened;
+    public GameObject m_wnd;
+
+    protected WindowBase(WindowDef.LayerType layer)
+    {
+        m_layer = layer;
+        Singleton<WindowManager>.Instance.Add(this);
+    }
+
+    public abstract string Bundle { get; }
+
+    public GameObject Wnd
+    {
+        get { return m_wnd; }
+    }
+
+    // 界面已加载
+    public bool Done
+    {
+        get { return m_wnd != null; }
+    }
+
+    public bool IsOpened
+    {
+        get { return m_opened && m_wnd != null; }
+    }
+
+    public virtual void Open()
+    {
+        if (IsOpened)
+        {
+            return;
+        }
+        if (m_wnd == null)
+        {
+            Singleton<AssetMgr>.Instance.LoadUI(Bundle, (prefab) =>
+            {
+                m_wnd = Utils.Instantiate(prefab, GameMgr.Instance.GUIRoot.Find(m_layer.ToString()));
+                m_wnd.name = Bundle;
+                OnStart();
+            });
+            if (m_wnd == null)
+            {
+                return;
+            }
+        }
+        m_opened = true;
+        m_wnd.SetActive(true);
+        OnActive(true);
+    }
+
+    public virtual void Close()
+    {
+        if (!IsOpened)
+        {
+            return;
+        }
+        m_opened = false;
+        m_wnd.SetActive(false);
+        OnActive(false);
+    }
+
+    // 只显隐，不改变打开状态
+    public void Active(bool active)
+    {
+        if (m_wnd != null)
+        {
+            m_wnd.SetActive(active);
+        }
+    }
+
+    public GameObject Find(string path)
+    {
+        return Utils.Find(m_wnd, path);
+    }
+
+    public T Find<T>(string path) where T : Component
+    {
+        return Utils.Find<T>(m_wnd, path);
+    }
+
+    public UIEventListener Register(string path)
+    {
+        return UIEventListener.Get(Find(path));
+    }
+
+    public UIEventListener Register(GameObject go)
+    {
+        return UIEventListener.Get(go);
+    }
+
+    public Coroutine StartCoroutine(IEnumerator routine)
+    {
+        return CoroutineProvider.Instance.StartCoroutine(routine);
+    }
+
+    protected static void Destroy(Object obj)
+    {
+        Object.Destroy(obj);
+    }
+
+    protected virtual void OnStart() { }
+    protected virtual void OnActive(bool active) { }
+    protected virtual void OnUpdate() { }
+    protected virtual void OnDestroy() { }
+
+    internal void Tick()
+    {
+        if (IsOpened)
+        {
+            OnUpdate();
+        }
+    }
+
+    internal virtual void Free()
+    {
+        if (m_wnd != null)
+        {
+            OnDestroy();
+            Object.Destroy(m_wnd);
+        }
+        m_wnd = null;
+        m_opened = false;
+    }
+}
+
+public abstract class SingletonWindow<T> : WindowBase where T : SingletonWindow<T>, new()
+{
+    public static T ms_instance;
+
+    // 属于某个状态的窗口由状态创建和销毁，其余首次使用时创建
+    public static T Instance
+    {
+        get
+        {
+            if (ms_instance == null && !Singleton<GameStateMgr>.Instance.HasWindow(typeof(T).Name))
+            {
+                new T();
+            }
+            return ms_instance;
+        }
+    }
+
+    protected SingletonWindow(WindowDef.LayerType layer) : base(layer)
+    {
+        ms_instance = (T)this;
+    }
+
+    internal override void Free()
+    {
+        base.Free();
+        if (ms_instance == this)
+        {
+            ms_instance = null;
+        }
+    }
+}

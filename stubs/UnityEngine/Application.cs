@@ -1,0 +1,22 @@
+// Stand-in for Unity's Application and Handheld (UnityEngine): a player whose data folder is EngineHost.DataDir.
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public static bool isPlaying => true;
+        public static string persistentDataPath { get { Directory.CreateDirectory(EngineHost.DataDir); return Path.GetFullPath(EngineHost.DataDir); } }
+
+        public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+
+        // as on a device, the saved preferences are written on the way out
+        public static void Quit() { PlayerPrefs.Save(); }
+    }
+
+    // the device has no motor: a vibration is felt by no one
+    public static class Handheld
+    {
+        public static void Vibrate() { }
+    }
+}

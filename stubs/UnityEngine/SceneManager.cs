@@ -1,0 +1,39 @@
+// Stand-in for Unity's SceneManagement (UnityEngine.SceneManagement) and AsyncOperation: scenes load at the start of the next frame.
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress => isDone ? 1f : 0f;
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+    }
+
+    public static class SceneManager
+    {
+        internal static Scene s_active;
+
+        public static Scene GetActiveScene() => s_active;
+
+        public static void LoadScene(string name) { LoadSceneAsync(name); }
+
+        public static AsyncOperation LoadSceneAsync(string name)
+        {
+            var op = new AsyncOperation();
+            EngineHost.Queue(() =>
+            {
+                EngineHost.LoadScene(name);
+                op.isDone = true;
+            });
+            return op;
+        }
+    }
+}

@@ -103,20 +103,24 @@ namespace UnityEngine
         }
 
         // A root name, or a path from a root; active objects only
+        // a path matches from its last name upwards; a leading '/' ties it to a root
         public static GameObject Find(string name)
         {
             string[] parts = name.TrimStart('/').Split('/');
-            foreach (GameObject go in EngineHost.Roots)
-                if (go.name == parts[0] && go.activeInHierarchy)
+            foreach (GameObject go in EngineHost.s_objects)
+            {
+                if (!go.activeInHierarchy)
+                    continue;
+                Transform t = go.transform;
+                int i = parts.Length - 1;
+                while (i >= 0 && t != null && t.name == parts[i])
                 {
-                    Transform t = parts.Length == 1 ? go.transform : go.transform.Find(string.Join("/", parts, 1, parts.Length - 1));
-                    if (t != null && t.gameObject.activeInHierarchy)
-                        return t.gameObject;
+                    t = t.parent;
+                    i--;
                 }
-            if (parts.Length == 1)
-                foreach (GameObject go in EngineHost.s_objects)
-                    if (go.name == name && go.activeInHierarchy)
-                        return go;
+                if (i < 0 && (!name.StartsWith("/") || t == null))
+                    return go;
+            }
             return null;
         }
 

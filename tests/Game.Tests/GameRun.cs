@@ -23,6 +23,26 @@ public static class GameRun
         }
     }
 
+    // the save file (PlayerPrefs) holding these keys of DataMgr, e.g. ("Player_GuideDataFlag", "{\"m_guide_id\":1002}")
+    public static (string, string) Save(params (string key, string json)[] keys)
+    {
+        var strings = new System.Collections.Generic.Dictionary<string, string>();
+        foreach (var k in keys)
+            strings[k.key] = k.json;
+        return ("playerprefs.json", System.Text.Json.JsonSerializer.Serialize(new { ints = new { }, strings }));
+    }
+
+    // a player past the first guide step, with this gold, diamonds and stamina; later keys override
+    public static (string, string) CitySave(int gold, int diamonds, int stamina, params (string key, string json)[] keys)
+    {
+        var all = new System.Collections.Generic.List<(string, string)>();
+        all.Add(("Player_GuideDataFlag", "{\"m_guide_id\":1002}"));
+        all.Add(("Player_PlayerDatasFlag", "[{\"id\":11006,\"level\":1}]"));
+        all.Add(("Player_ItemDatasFlag", "[{\"id\":3,\"num\":" + stamina + "},{\"id\":2,\"num\":" + gold + "},{\"id\":1,\"num\":" + diamonds + "}]"));
+        all.AddRange(keys);
+        return Save(all.ToArray());
+    }
+
     // files: (name, text) written into the save folder before the boot; host: runs with Host's types before Run (e.g. to set Activity.PayNextPurchase)
     public static string Run(string commands, Action<Assembly> host = null, params (string name, string text)[] files)
     {
@@ -30,12 +50,28 @@ public static class GameRun
         Directory.CreateDirectory(dir);
         foreach (var f in files)
             File.WriteAllText(Path.Combine(dir, f.name), f.text);
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        try
+        {
+            return RunIn(dir, commands, host);
+        }
+        finally
+        {
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+    }
+
+    // one boot on the save folder dir (kept), against the server at serverUrl or a free loopback port
+    public static string RunIn(string dir, string commands, Action<Assembly> host = null, string serverUrl = null)
+    {
+        if (serverUrl == null)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            serverUrl = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+        }
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
         var ctx = new Context();
         try
         {
@@ -50,7 +86,6 @@ public static class GameRun
         finally
         {
             ctx.Unload();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
         }
     }
 }

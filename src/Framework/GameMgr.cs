@@ -33,6 +33,8 @@ public class GameMgr : MonoBehaviour
             go.transform.SetParent(m_guiRoot, false);
             go.AddComponent<UIPanel>().depth = (int)layer * 100;
         }
+        // 剧情框常驻界面根（PlotWindow.Instance() 随时可用）
+        Singleton<AssetMgr>.Instance.LoadUI("PlotWindow", (prefab) => Utils.Instantiate(prefab, m_guiRoot.Find("Message1")).name = "PlotWindow");
 
         GameObject response = new GameObject("PluginResponse");
         response.AddComponent<PluginResponse>();

@@ -21,9 +21,10 @@ public static class Scheduler
 {
     private static Dictionary<string, int> ms_named = new Dictionary<string, int>();
 
-    public static void RegisterEvent(float ms, FunctionPointer fn, bool useTimeScale = true)
+    // realTime：不受 timeScale 影响（如 timeScale 为0时的变身特效）
+    public static void RegisterEvent(float ms, FunctionPointer fn, bool realTime = false)
     {
-        CoroutineProvider.Instance.StartCoroutine(Wait(ms, fn, useTimeScale, null, 0));
+        CoroutineProvider.Instance.StartCoroutine(Wait(ms, fn, realTime, null, 0));
     }
 
     // 同名事件只保留最后注册的一个
@@ -32,16 +33,16 @@ public static class Scheduler
         int id;
         ms_named.TryGetValue(name, out id);
         ms_named[name] = ++id;
-        CoroutineProvider.Instance.StartCoroutine(Wait(ms, fn, true, name, id));
+        CoroutineProvider.Instance.StartCoroutine(Wait(ms, fn, false, name, id));
     }
 
-    static IEnumerator Wait(float ms, FunctionPointer fn, bool useTimeScale, string name, int id)
+    static IEnumerator Wait(float ms, FunctionPointer fn, bool realTime, string name, int id)
     {
         float elapsed = 0f;
         while (elapsed * 1000f < ms)
         {
             yield return null;
-            elapsed += useTimeScale ? Time.deltaTime : Time.unscaledDeltaTime;
+            elapsed += realTime ? Time.unscaledDeltaTime : Time.deltaTime;
         }
         if (name == null || ms_named[name] == id)
         {

@@ -34,25 +34,27 @@ public class GameServer
 
     void Loop()
     {
-        while (true)
-        {
-            HttpListenerContext ctx;
-            try { ctx = m_listener.GetContext(); }
-            catch (Exception) { return; }
-            var path = ctx.Request.Url.AbsolutePath.TrimEnd('/');
-            var q = HttpUtility.ParseQueryString(ctx.Request.Url.Query);
-            object answer = path.EndsWith("base/currentTime") ? new { error_code = 0, time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() }
-                : path.EndsWith("rank/send") ? Send(q)
-                : path.EndsWith("rank/get") ? RankOf(q["id"])
-                : path.EndsWith("modifyname") ? Rename(q)
-                : null;
-            var body = Encoding.UTF8.GetBytes(answer == null ? "{\"error_code\":404}" : JsonSerializer.Serialize(answer));
-            ctx.Response.StatusCode = answer == null ? 404 : 200;
-            ctx.Response.ContentType = "application/json; charset=utf-8";
-            ctx.Response.ContentLength64 = body.Length;
-            ctx.Response.OutputStream.Write(body, 0, body.Length);
-            ctx.Response.Close();
-        }
+        // a request cut off by Stop ends the loop instead of the process
+        while (m_listener.IsListening)
+            try { Answer(m_listener.GetContext()); }
+            catch (Exception) { }
+    }
+
+    void Answer(HttpListenerContext ctx)
+    {
+        var path = ctx.Request.Url.AbsolutePath.TrimEnd('/');
+        var q = HttpUtility.ParseQueryString(ctx.Request.Url.Query);
+        object answer = path.EndsWith("base/currentTime") ? new { error_code = 0, time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() }
+            : path.EndsWith("rank/send") ? Send(q)
+            : path.EndsWith("rank/get") ? RankOf(q["id"])
+            : path.EndsWith("modifyname") ? Rename(q)
+            : null;
+        var body = Encoding.UTF8.GetBytes(answer == null ? "{\"error_code\":404}" : JsonSerializer.Serialize(answer));
+        ctx.Response.StatusCode = answer == null ? 404 : 200;
+        ctx.Response.ContentType = "application/json; charset=utf-8";
+        ctx.Response.ContentLength64 = body.Length;
+        ctx.Response.OutputStream.Write(body, 0, body.Length);
+        ctx.Response.Close();
     }
 
     static int Int(NameValueCollection q, string key)

@@ -82,6 +82,10 @@ public static class Program
                 return n + " shown";
             case "click":
                 var go = Resolve(arg) ?? throw new Exception("not found");
+                if (go.GetComponent<Collider>() is Collider box && !box.enabled)
+                    return "not clickable " + arg; // NGUI's ray hits enabled colliders only
+                go.SendMessage("OnPress", true); // a touch: press, release, then click
+                go.SendMessage("OnPress", false);
                 var listener = go.GetComponent<UIEventListener>();
                 if (listener != null && listener.onClick != null)
                     listener.onClick(go);
@@ -92,12 +96,13 @@ public static class Program
                 Steps(ClickFrames);
                 return "clicked " + arg;
             case "input":
+                arg += " "; // `input <path>` alone empties the field
                 for (int k = arg.IndexOf(' '); k > 0; k = arg.IndexOf(' ', k + 1))
                 {
                     var field = Resolve(arg.Substring(0, k))?.GetComponent<UIInput>();
                     if (field != null)
                     {
-                        field.value = arg.Substring(k + 1);
+                        field.value = arg.Substring(k + 1).TrimEnd();
                         return "input " + arg.Substring(0, k) + " = " + field.value;
                     }
                 }
@@ -124,7 +129,11 @@ public static class Program
     static void Steps(int frames)
     {
         for (int i = 0; i < frames; i++)
+        {
             EngineHost.Step();
+            // the device's real time: a request sent in this frame has its reply before the next frame (bounded)
+            System.Threading.SpinWait.SpinUntil(() => Singleton<HttpSession>.Instance.Pending == 0, 10000);
+        }
     }
 
     static Transform GuiRoot()
@@ -142,11 +151,24 @@ public static class Program
             for (int j = 0; j < root.GetChild(i).childCount; j++)
             {
                 var w = root.GetChild(i).GetChild(j);
-                var t = w.name != bundle || !w.gameObject.activeInHierarchy ? null : slash < 0 ? w : w.Find(path.Substring(slash + 1));
+                var t = w.name != bundle || !w.gameObject.activeInHierarchy ? null : slash < 0 ? w : Find(w, path.Substring(slash + 1));
                 if (t != null && t.gameObject.activeInHierarchy)
                     return t.gameObject;
             }
         return null;
+    }
+
+    // "name[n]" is the n-th child of that name (clones share one name)
+    static Transform Find(Transform t, string path)
+    {
+        foreach (string part in path.Split('/'))
+        {
+            int k = part.EndsWith("]") ? part.LastIndexOf('[') : -1, n = k > 0 ? int.Parse(part.Substring(k + 1, part.Length - k - 2)) : 1;
+            string name = k > 0 ? part.Substring(0, k) : part;
+            if ((t = Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.name == name).Skip(n - 1).FirstOrDefault()) == null)
+                return null;
+        }
+        return t;
     }
 
     static int Show(Transform t, string parent, TextWriter output)

@@ -32,11 +32,11 @@ public static class GameRun
         return ("playerprefs.json", System.Text.Json.JsonSerializer.Serialize(new { ints = new { }, strings }));
     }
 
-    // a player past the first guide step, with this gold, diamonds and stamina; later keys override
+    // a player past the newbie guide (9999: the guide table's last step leads there), with this gold, diamonds and stamina; later keys override
     public static (string, string) CitySave(int gold, int diamonds, int stamina, params (string key, string json)[] keys)
     {
         var all = new System.Collections.Generic.List<(string, string)>();
-        all.Add(("Player_GuideDataFlag", "{\"m_guide_id\":1002}"));
+        all.Add(("Player_GuideDataFlag", "{\"m_guide_id\":9999}"));
         all.Add(("Player_PlayerDatasFlag", "[{\"id\":11006,\"level\":1}]"));
         all.Add(("Player_ItemDatasFlag", "[{\"id\":3,\"num\":" + stamina + "},{\"id\":2,\"num\":" + gold + "},{\"id\":1,\"num\":" + diamonds + "}]"));
         all.AddRange(keys);

@@ -38,6 +38,18 @@ public abstract class WindowBase
         {
             return;
         }
+        if (!Load())
+        {
+            return;
+        }
+        m_opened = true;
+        m_wnd.SetActive(true);
+        OnActive(true);
+    }
+
+    // 界面未加载时先加载
+    bool Load()
+    {
         if (m_wnd == null)
         {
             Singleton<AssetMgr>.Instance.LoadUI(Bundle, (prefab) =>
@@ -46,18 +58,17 @@ public abstract class WindowBase
                 m_wnd.name = Bundle;
                 OnStart();
             });
-            if (m_wnd == null)
-            {
-                return;
-            }
         }
-        m_opened = true;
-        m_wnd.SetActive(true);
-        OnActive(true);
+        return m_wnd != null;
     }
 
+    // 关闭未加载的窗口：加载后隐藏（如跑酷开始前预载HUD）
     public virtual void Close()
     {
+        if (m_wnd == null && Load())
+        {
+            m_wnd.SetActive(false);
+        }
         if (!IsOpened)
         {
             return;

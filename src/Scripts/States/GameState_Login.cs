@@ -17,6 +17,8 @@ public class GameState_Login : GameState
 
         // 读存档（配置表在首次用到时读入）
         GameData.Init();
+        // 按礼包默认表把弹出礼包分到各界面位置
+        ConfigGiftDefaultDataMgr.ClassifyDefaultGiftBagData();
 
         // SDK登录，结果由PluginResponse.LoginSuc回来
         PluginRequest.Instance.Login();

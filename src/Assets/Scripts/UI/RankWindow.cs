@@ -77,5 +77,10 @@ public class RankWindow : SingletonWindow<RankWindow>
     {
         AudioManager.PlayBtnClickSnd();
         Close();
+        //打开榜单时排行按钮被移出屏幕，关闭后移回
+        if (SingletonWindow<MainWindow>.Instance != null && SingletonWindow<MainWindow>.Instance.IsOpened)
+        {
+            SingletonWindow<MainWindow>.Instance.btns_tr.ShowRankBtn(true);
+        }
     }
 }

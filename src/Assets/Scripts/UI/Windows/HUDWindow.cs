@@ -690,9 +690,9 @@ public class HUDWindow : SingletonWindow<HUDWindow>
                 else
                 {
                     m_btnFree.SetActive(false);
-                    m_btnDiamondRevive.SetActive(false);
+                    m_btnDiamondRevive.SetActive(true);
                     m_btnTehuiRevive.SetActive(true);
-                    m_btnFreeRevive.SetActive(false);
+                    RewardForFreeReviveFail();
                 }
             }
 
@@ -1969,6 +1969,9 @@ public class HUDWindow : SingletonWindow<HUDWindow>
         _bossTip = Find<TweenAlpha>("Panel_Top/boss_tip");
         _bossWinTip = Find("Panel_Top/bosswin_tip");
         _skillTip = Find("Panel_Top/skilltime_tip");
+        m_QTEArrow = Find("Panel_Center/QTE/arrow");
+        m_QTEOk = Find("Panel_Center/QTE/ok");
+        m_QTEError = Find("Panel_Center/QTE/error");
 
         m_labInfo.gameObject.SetActive(false);
         if (Module<KupaoModeMgr>.Instance.infiniteMode)

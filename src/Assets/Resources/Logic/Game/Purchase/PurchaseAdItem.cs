@@ -507,7 +507,7 @@ public class PurchaseAdItem : MonoBehaviour
 
             if (m_cpd.type == 3)
             {
-                if (m_cpd.id == 40070800)
+                if (m_cpd.id == 40070800 || m_cpd.id == 40060800)
                 {
                     //如果打开的是一个免费的宝箱
                     if (GameData.globalData.CanAdForBoxFree())

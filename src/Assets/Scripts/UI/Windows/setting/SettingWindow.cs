@@ -184,5 +184,6 @@ public class SettingWindow : SingletonWindow<SettingWindow>
         {
             cad = ConfigAboutDataMgr.Get(1);
         }
+        lb.text = cad.content;
     }
 }

@@ -201,6 +201,9 @@ public class ShopItem {
                 GameData.TaskAddSpendDiamond(m_cpd.price / 100);
 
                 PluginRequest.Instance.ConsumeItem("1", "钻石", m_cpd.price / 100, "购买" + m_cpd.name);     //SDK消耗钻石相关
+                PurchaseData pd = GameData.GetPurchaseDataById(m_cpd.id);
+                if (m_cpd.quota != 0)
+                    GameData.SetPurchaseData(m_cpd.id, (int)Singleton<Clock>.Instance.seconds, pd != null && GameMgr.DiffDay(pd.buy_timestamp) == 0 ? pd.buy_num + 1 : 1);
                 SingletonWindow<ShopWindow>.Instance.Close();
                 SingletonWindow<RewardWindow>.Instance.Open((int)RewardWindow.RewardOpenType.PURCHASE, null,
                     ConfigMultilingualDataMgr.GetByKey("MessageBox_Sure").value);

@@ -390,7 +390,7 @@ public class KingWindow : SingletonWindow<KingWindow>
 
         PluginRequest.Instance.OnEvent("君主升级", "君主升到" + GameData.kingData.king_lv + "级");
 
-        PluginRequest.Instance.SumbitPlayerInfo(SystemInfo.deviceUniqueIdentifier, GameData.globalData.name, GameData.GetPlayerLevel(GameData.kingData.king_lv), 2);//提交数据：君主等级
+        PluginRequest.Instance.SumbitPlayerInfo(SystemInfo.deviceUniqueIdentifier, GameData.globalData.name, GameData.kingData.king_lv, 2);//提交数据：君主等级
         PlayLevelupEff();
     }
 

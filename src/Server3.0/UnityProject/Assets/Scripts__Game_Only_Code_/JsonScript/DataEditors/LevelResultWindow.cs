@@ -648,7 +648,6 @@ public class LevelResultWindow : SingletonWindow<LevelResultWindow>
         Logger.Debug("显示第一个免费宝箱的奖励 OpenFreeBoxReward == " + freeDatas.Count);
         if (freeDatas.Count > 0)
         {
-            GameData.AddItem(freeDatas[0].id, freeDatas[0].num);
             PluginRequest.Instance.GetItem(freeDatas[0].id.ToString(), ConfigItemDataMgr.Get(freeDatas[0].id).name, freeDatas[0].num, "免费宝箱获得");
             SingletonWindow<RewardWindow>.Instance.OpenByType(6, freeDatas, ConfigMultilingualDataMgr.Get(22).value, string.Empty);
             freeDatas.Clear();

@@ -183,7 +183,7 @@ public static class Program
         if (label != null)
             values += " label=\"" + (label.text ?? "").Replace("\n", "\\n") + "\"";
         if (sprite != null)
-            values += " sprite=" + sprite.spriteName;
+            values += " sprite=" + sprite.spriteName + (Mathf.RoundToInt(t.localEulerAngles.z) % 360 != 0 ? " rot=" + Mathf.RoundToInt(t.localEulerAngles.z) % 360 : ""); // a turned sprite (e.g. an arrow) shows its angle
         if (field != null)
             values += " input=\"" + field.value + "\"";
         if (slider != null)

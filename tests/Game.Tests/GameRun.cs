@@ -23,6 +23,24 @@ public static class GameRun
         }
     }
 
+    class Lines : TextReader
+    {
+        readonly TextReader m_first;
+        readonly StringWriter m_output;
+        readonly Func<string, string> m_next;
+        int m_seen;
+
+        public Lines(string commands, StringWriter output, Func<string, string> next) { m_first = new StringReader(commands); m_output = output; m_next = next; }
+
+        public override string ReadLine()
+        {
+            var all = m_output.GetStringBuilder();
+            string last = all.ToString(m_seen, all.Length - m_seen);
+            m_seen = all.Length;
+            return m_first.ReadLine() ?? m_next?.Invoke(last);
+        }
+    }
+
     // the save file (PlayerPrefs) holding these keys of DataMgr, e.g. ("Player_GuideDataFlag", "{\"m_guide_id\":1002}")
     public static (string, string) Save(params (string key, string json)[] keys)
     {
@@ -61,7 +79,8 @@ public static class GameRun
     }
 
     // one boot on the save folder dir (kept), against the server at serverUrl or a free loopback port
-    public static string RunIn(string dir, string commands, Action<Assembly> host = null, string serverUrl = null)
+    // next (if given) plays on after the commands: it gets the output of the last command and gives the next line (null ends), as a player reacting to the screen
+    public static string RunIn(string dir, string commands, Action<Assembly> host = null, string serverUrl = null, Func<string, string> next = null)
     {
         if (serverUrl == null)
         {
@@ -80,7 +99,7 @@ public static class GameRun
                 hostAsm = ctx.LoadFromAssemblyName(new AssemblyName(a));
             host?.Invoke(hostAsm);
             var output = new StringWriter();
-            hostAsm.GetType("Program").GetMethod("Run").Invoke(null, new object[] { new StringReader(commands), output });
+            hostAsm.GetType("Program").GetMethod("Run").Invoke(null, new object[] { new Lines(commands, output, next), output });
             return output.ToString();
         }
         finally

@@ -21,10 +21,8 @@ public class BossController : SceneController
         m_script = new BossScript(this);
     }
 
-    float dbg;
     void Update()
     {
-        if (Player.Instance != null && (dbg += Time.deltaTime) > 0.2f) { dbg = 0; string m = "DBG t=" + Time.time.ToString("0.0") + " pz=" + Player.Instance.cachedTr.position.z.ToString("0") + " roll=" + Player.Instance.isRoll + "/" + Player.Instance.isRollAttack + " ts=" + Time.timeScale; LayerDefine.Instance.LoopItems(it => { m += " [" + it.itemId + " z=" + it.cachedTr.position.z.ToString("0") + " x=" + it.cachedTr.position.x + " hurt=" + it.isHurt + "]"; return false; }); Logger.Debug(m); }
         m_script.Update();
     }
 }

@@ -76,10 +76,7 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
     }
 
     // 设置中重新打开音乐
-    public static void PlayMusicResume()
-    {
-        ResumeMusic();
-    }
+    public static void PlayMusicResume() { ResumeMusic(); }
     #endregion
 
     #region 音效

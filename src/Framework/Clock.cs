@@ -10,7 +10,7 @@ public class Clock : Singleton<Clock>
     // 本机时间（秒）
     public long ClientSeconds
     {
-        get { return (long)(DateTime.UtcNow - Utils.UnixEpoch).TotalSeconds; }
+        get { return Utils.UnixNowTicksInSecond(); }
     }
 
     // 游戏时间（秒）

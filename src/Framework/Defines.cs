@@ -47,7 +47,6 @@ public static class CommonDefine
 {
     public enum JobType
     {
-        Attack = 1,
         Defense = 2,
     }
 }

@@ -1,18 +1,13 @@
 using System;
-using System.Text;
 using UnityEngine;
 
 public static class Utils
 {
     public delegate void VoidHandle();
 
-    [Flags]
     public enum FormatTimeFlags
     {
-        Hours = 1,
-        Minutes = 2,
-        Seconds = 4,
-        All = Hours | Minutes | Seconds,
+        All,
     }
 
     public static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
@@ -229,22 +224,10 @@ public static class Utils
         return (int)(new DateTime(year, month, day, hour, minute, second, DateTimeKind.Local).ToUniversalTime() - UnixEpoch).TotalSeconds;
     }
 
+    // 时:分:秒
     public static string FormatTime(int seconds, FormatTimeFlags flags)
     {
-        StringBuilder sb = new StringBuilder();
-        if ((flags & FormatTimeFlags.Hours) != 0)
-        {
-            sb.AppendFormat("{0:D2}", seconds / 3600);
-        }
-        if ((flags & FormatTimeFlags.Minutes) != 0)
-        {
-            sb.AppendFormat(sb.Length > 0 ? ":{0:D2}" : "{0:D2}", (flags & FormatTimeFlags.Hours) != 0 ? seconds / 60 % 60 : seconds / 60);
-        }
-        if ((flags & FormatTimeFlags.Seconds) != 0)
-        {
-            sb.AppendFormat(sb.Length > 0 ? ":{0:D2}" : "{0:D2}", (flags & FormatTimeFlags.Minutes) != 0 ? seconds % 60 : seconds);
-        }
-        return sb.ToString();
+        return string.Format("{0:D2}:{1:D2}:{2:D2}", seconds / 3600, seconds / 60 % 60, seconds % 60);
     }
     #endregion
 

@@ -4,17 +4,15 @@ using UnityEngine;
 public class PieceController
 {
     SceneController m_owner;
-    ConfigPieceData m_data;
     Piece m_piece;
     Piece.MapObjectParms m_objects;
 
-    public ConfigPieceData data { get { return m_data; } }
+    public ConfigPieceData data { get { return m_piece.data; } }
     public Piece piece { get { return m_piece; } }
 
     public PieceController(SceneController owner, ConfigPieceData data, GameObject prefab, Vector3 start, int index, bool tail)
     {
         m_owner = owner;
-        m_data = data;
         m_piece = ObjectPool.Spawn(prefab, owner.transform, true).GetComponent<Piece>();
         m_piece.data = data;
         m_piece.owner = this;

@@ -1,6 +1,4 @@
-/// <summary>
-/// 配置文件：宝箱奖励组，同组按权重抽取
-/// </summary>
+// 配置文件：宝箱奖励组，同组按权重抽取
 public class ConfigPurchaseReward : ConfigBase
 {
     public int id;

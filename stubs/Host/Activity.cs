@@ -14,7 +14,7 @@ public static class Activity
 
     public static object Handle(string member, object[] args)
     {
-        string text = string.Join("#", (args ?? new object[0]).Select(a => Convert.ToString(a, CultureInfo.InvariantCulture)));
+        string text = string.Join("#", args.Select(a => Convert.ToString(a, CultureInfo.InvariantCulture)));
         Log?.WriteLine("sdk: " + member + "(" + text + ")");
         switch (member)
         {

@@ -1,5 +1,6 @@
 // Stand-in for the Unity player on an Android device: runs the engine stand-in's frames, the SDK's native side, the game server, and typed commands as screen and touch.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -22,9 +23,6 @@ public static class Program
         var alc = AssemblyLoadContext.GetLoadContext(typeof(Program).Assembly);
         alc.LoadFromAssemblyName(new AssemblyName("Plugins"));
         alc.LoadFromAssemblyName(new AssemblyName("Game"));
-        EngineHost.ResourcesDir = Path.Combine(AppContext.BaseDirectory, "Resources");
-        EngineHost.ScenesDir = Path.Combine(AppContext.BaseDirectory, "Scenes");
-        EngineHost.DataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? Path.Combine(Directory.GetCurrentDirectory(), "save");
         var server = StartServer(output);
         Activity.Log = output;
         EngineHost.RegisterJava("com.unity3d.player.UnityPlayer", (member, args) => member == "currentActivity" ? new AndroidJavaObject(Activity.ClassName) : null);
@@ -74,12 +72,7 @@ public static class Program
         switch (cmd)
         {
             case "show":
-                int n = 0;
-                var root = GuiRoot();
-                for (int i = 0; root != null && i < root.childCount; i++)
-                    for (int j = 0; j < root.GetChild(i).childCount; j++)
-                        n += Show(root.GetChild(i).GetChild(j), "", output);
-                return n + " shown";
+                return Windows().Sum(w => Show(w, "", output)) + " shown";
             case "click":
                 var go = Resolve(arg) ?? throw new Exception("not found");
                 if (go.GetComponent<Collider>() is Collider box && !box.enabled)
@@ -96,17 +89,10 @@ public static class Program
                 Steps(ClickFrames);
                 return "clicked " + arg;
             case "input":
-                arg += " "; // `input <path>` alone empties the field
-                for (int k = arg.IndexOf(' '); k > 0; k = arg.IndexOf(' ', k + 1))
-                {
-                    var field = Resolve(arg.Substring(0, k))?.GetComponent<UIInput>();
-                    if (field != null)
-                    {
-                        field.value = arg.Substring(k + 1).TrimEnd();
-                        return "input " + arg.Substring(0, k) + " = " + field.value;
-                    }
-                }
-                throw new Exception("no input field");
+                var parts = arg.Split(' ', 2); // `input <path>` alone empties the field
+                var field = Resolve(parts[0])?.GetComponent<UIInput>() ?? throw new Exception("no input field");
+                field.value = parts.Length > 1 ? parts[1] : "";
+                return "input " + parts[0] + " = " + field.value;
             case "swipe":
                 var dir = arg == "left" ? Vector3.left : arg == "right" ? Vector3.right : arg == "up" ? Vector3.up : arg == "down" ? Vector3.down : throw new Exception("no direction");
                 var centre = new Vector3(Screen.width / 2, Screen.height / 2, 0);
@@ -136,25 +122,24 @@ public static class Program
         }
     }
 
-    static Transform GuiRoot()
+    // the window roots: the children of GUIRoot's layer objects
+    static IEnumerable<Transform> Windows()
     {
-        return EngineHost.Roots.FirstOrDefault(g => g != null && g.name == "GUIRoot" && g.activeInHierarchy)?.transform;
+        var root = EngineHost.Roots.FirstOrDefault(g => g != null && g.name == "GUIRoot" && g.activeInHierarchy);
+        return root == null ? Enumerable.Empty<Transform>() : root.transform.Cast<Transform>().SelectMany(layer => layer.Cast<Transform>());
     }
 
     // <Bundle>/<child path>: the window root named Bundle under a layer of GUIRoot, then the child
     static GameObject Resolve(string path)
     {
-        var root = GuiRoot();
         int slash = path.IndexOf('/');
         string bundle = slash < 0 ? path : path.Substring(0, slash);
-        for (int i = 0; root != null && i < root.childCount; i++)
-            for (int j = 0; j < root.GetChild(i).childCount; j++)
-            {
-                var w = root.GetChild(i).GetChild(j);
-                var t = w.name != bundle || !w.gameObject.activeInHierarchy ? null : slash < 0 ? w : Find(w, path.Substring(slash + 1));
-                if (t != null && t.gameObject.activeInHierarchy)
-                    return t.gameObject;
-            }
+        foreach (var w in Windows())
+        {
+            var t = w.name != bundle ? null : slash < 0 ? w : Find(w, path.Substring(slash + 1));
+            if (t != null && t.gameObject.activeInHierarchy)
+                return t.gameObject;
+        }
         return null;
     }
 
@@ -165,7 +150,7 @@ public static class Program
         {
             int k = part.EndsWith("]") ? part.LastIndexOf('[') : -1, n = k > 0 ? int.Parse(part.Substring(k + 1, part.Length - k - 2)) : 1;
             string name = k > 0 ? part.Substring(0, k) : part;
-            if ((t = Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.name == name).Skip(n - 1).FirstOrDefault()) == null)
+            if ((t = t.Cast<Transform>().Where(c => c.name == name).Skip(n - 1).FirstOrDefault()) == null)
                 return null;
         }
         return t;
@@ -180,10 +165,11 @@ public static class Program
         var sprite = t.GetComponent<UISprite>();
         var field = t.GetComponent<UIInput>();
         var slider = t.GetComponent<UISlider>();
+        int rot = Mathf.RoundToInt(t.localEulerAngles.z) % 360;
         if (label != null)
-            values += " label=\"" + (label.text ?? "").Replace("\n", "\\n") + "\"";
+            values += " label=\"" + label.text.Replace("\n", "\\n") + "\"";
         if (sprite != null)
-            values += " sprite=" + sprite.spriteName + (Mathf.RoundToInt(t.localEulerAngles.z) % 360 != 0 ? " rot=" + Mathf.RoundToInt(t.localEulerAngles.z) % 360 : ""); // a turned sprite (e.g. an arrow) shows its angle
+            values += " sprite=" + sprite.spriteName + (rot != 0 ? " rot=" + rot : ""); // a turned sprite (e.g. an arrow) shows its angle
         if (field != null)
             values += " input=\"" + field.value + "\"";
         if (slider != null)

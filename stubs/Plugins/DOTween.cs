@@ -7,7 +7,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, OutQuad, OutExpo }
+    public enum Ease { OutQuad, OutExpo }
 
     public abstract class Tween
     {
@@ -22,23 +22,21 @@ namespace DG.Tweening
         readonly Action<Vector3> m_set;
         readonly Vector3 m_to;
         readonly float m_duration;
-        readonly bool m_snap;
         Vector3 m_from;
         float m_elapsed = -1f;
 
-        internal Tweener(Transform target, Func<Vector3> get, Action<Vector3> set, Vector3 to, float duration, bool snap)
+        internal Tweener(Transform target, Func<Vector3> get, Action<Vector3> set, Vector3 to, float duration)
         {
             this.target = target;
             m_get = get;
             m_set = set;
             m_to = to;
             m_duration = duration;
-            m_snap = snap;
             DOTween.Runner.tweens.Add(this);
         }
 
         static float Eased(Ease e, float t) =>
-            e == Ease.Linear ? t : e == Ease.OutQuad ? t * (2f - t) : t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
+            e == Ease.OutQuad ? t * (2f - t) : t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
 
         // Starts from the value it finds on its first frame; true once it has reached the end
         internal bool Step(float dt)
@@ -50,8 +48,7 @@ namespace DG.Tweening
             }
             m_elapsed += dt;
             float t = m_duration > 0f ? Mathf.Clamp01(m_elapsed / m_duration) : 1f;
-            Vector3 v = Vector3.LerpUnclamped(m_from, m_to, Eased(ease, t));
-            m_set(m_snap ? new Vector3(Mathf.Round(v.x), Mathf.Round(v.y), Mathf.Round(v.z)) : v);
+            m_set(Vector3.LerpUnclamped(m_from, m_to, Eased(ease, t)));
             return t >= 1f;
         }
     }
@@ -110,14 +107,15 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOMove(this Transform t, Vector3 to, float duration, bool snapping = false) =>
-            new Tweener(t, () => t.position, v => t.position = v, to, duration, snapping);
+        public static Tweener DOMove(this Transform t, Vector3 to, float duration) =>
+            new Tweener(t, () => t.position, v => t.position = v, to, duration);
 
+        // no caller asks for snapping to whole units
         public static Tweener DOLocalMove(this Transform t, Vector3 to, float duration, bool snapping = false) =>
-            new Tweener(t, () => t.localPosition, v => t.localPosition = v, to, duration, snapping);
+            new Tweener(t, () => t.localPosition, v => t.localPosition = v, to, duration);
 
         public static Tweener DOScale(this Transform t, Vector3 to, float duration) =>
-            new Tweener(t, () => t.localScale, v => t.localScale = v, to, duration, false);
+            new Tweener(t, () => t.localScale, v => t.localScale = v, to, duration);
 
         public static Tweener DOScale(this Transform t, float to, float duration) => t.DOScale(Vector3.one * to, duration);
 

@@ -12,18 +12,13 @@ namespace UnityEngine
 
         readonly string m_class;
 
-        public AndroidJavaObject(string className, params object[] args) { m_class = className; }
+        public AndroidJavaObject(string className) { m_class = className; }
 
         // with no handler for the class, a call does nothing and gives default
         object Send(string member, object[] args) => s_handlers.TryGetValue(m_class, out var h) ? h(member, args) : null;
-        static T As<T>(object r) => r is T t ? t : default(T);
 
         public void Call(string methodName, params object[] args) { Send(methodName, args); }
-        public T Call<T>(string methodName, params object[] args) => As<T>(Send(methodName, args));
-        public void CallStatic(string methodName, params object[] args) { Send(methodName, args); }
-        public T CallStatic<T>(string methodName, params object[] args) => As<T>(Send(methodName, args));
-        public T Get<T>(string fieldName) => As<T>(Send(fieldName, new object[0]));
-        public T GetStatic<T>(string fieldName) => As<T>(Send(fieldName, new object[0]));
+        public T GetStatic<T>(string fieldName) => Send(fieldName, new object[0]) is T t ? t : default(T);
 
         public void Dispose() { }
     }

@@ -8,7 +8,7 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static string persistentDataPath { get { Directory.CreateDirectory(EngineHost.DataDir); return Path.GetFullPath(EngineHost.DataDir); } }
 
-        public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+        public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadSceneAsync(name); }
 
         // as on a device, the saved preferences are written on the way out
         public static void Quit() { PlayerPrefs.Save(); }

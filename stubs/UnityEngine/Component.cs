@@ -33,7 +33,7 @@ namespace UnityEngine
                 EngineHost.s_components.Add(this);
                 Call("Awake");
             }
-            bool on = active && isEnabled && !m_destroyed;
+            bool on = active && isEnabled;
             if (on != m_onEnabled)
             {
                 m_onEnabled = on;
@@ -45,7 +45,7 @@ namespace UnityEngine
 
         static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
 
-        internal static MethodInfo Method(Type type, string name)
+        static MethodInfo Method(Type type, string name)
         {
             if (s_methods.TryGetValue((type, name), out MethodInfo m))
                 return m;

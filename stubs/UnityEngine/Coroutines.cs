@@ -1,28 +1,24 @@
-// Stand-in for Unity's coroutine types (UnityEngine): Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame.
+// Stand-in for Unity's coroutine types (UnityEngine): Coroutine, WaitForSeconds, WaitForEndOfFrame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float m_seconds;
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
-        internal MonoBehaviour m_owner;
-        internal List<IEnumerator> m_stack = new List<IEnumerator>();
+        readonly MonoBehaviour m_owner;
+        readonly List<IEnumerator> m_stack = new List<IEnumerator>();
         internal bool m_invoke;
         internal bool m_done;
         Coroutine m_waiter;

@@ -18,10 +18,13 @@ namespace UnityEngine
         internal static readonly List<GameObject> s_objects = new List<GameObject>();
         internal static readonly List<Component> s_components = new List<Component>();
         internal static readonly List<Coroutine> s_routines = new List<Coroutine>();
-        internal static readonly List<(Object obj, float time)> s_destroys = new List<(Object, float)>();
+        internal static readonly List<Object> s_destroys = new List<Object>();
         static readonly List<Action> s_queued = new List<Action>();
 
         public static IEnumerable<GameObject> Roots => s_objects.Where(g => g.transform.m_parent == null).ToArray();
+
+        // the components of type T on active objects
+        internal static IEnumerable<T> Active<T>() => s_objects.Where(g => g.activeInHierarchy).SelectMany(g => g.m_components).OfType<T>();
 
         // Unloads every root not kept by DontDestroyOnLoad, then builds ScenesDir/<name>.txt live
         public static void LoadScene(string name)
@@ -69,12 +72,10 @@ namespace UnityEngine
             foreach (Coroutine co in s_routines.ToArray())
                 if (co.Ready(true))
                     co.Run();
-            foreach (var d in s_destroys.ToArray())
-                if (d.time <= Time.time)
-                {
-                    s_destroys.Remove(d);
-                    Kill(d.obj);
-                }
+            Object[] doomed = s_destroys.ToArray();
+            s_destroys.Clear();
+            foreach (Object o in doomed)
+                Kill(o);
             s_routines.RemoveAll(co => co.m_done);
             s_components.RemoveAll(c => c.m_destroyed);
             Input.EndFrame();

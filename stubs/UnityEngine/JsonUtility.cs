@@ -14,10 +14,9 @@ namespace UnityEngine
                 return default(T);
             object o = Activator.CreateInstance(typeof(T), true);
             using (JsonDocument doc = JsonDocument.Parse(json))
-                for (Type t = typeof(T); t != null && t != typeof(object); t = t.BaseType)
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && doc.RootElement.TryGetProperty(f.Name, out JsonElement v))
-                            f.SetValue(o, Read(v, f.FieldType));
+                foreach (FieldInfo f in Object.Fields(typeof(T)))
+                    if (Object.Serialized(f) && doc.RootElement.TryGetProperty(f.Name, out JsonElement v))
+                        f.SetValue(o, Read(v, f.FieldType));
             return (T)o;
         }
 

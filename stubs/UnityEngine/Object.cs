@@ -19,11 +19,10 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => Alive(o);
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
             if (Alive(obj))
-                EngineHost.s_destroys.Add((obj, Time.time + t));
+                EngineHost.s_destroys.Add(obj);
         }
 
         public static void DontDestroyOnLoad(Object obj)
@@ -33,7 +32,7 @@ namespace UnityEngine
                 t.root.gameObject.m_keep = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => EngineHost.s_objects.Where(g => g.activeInHierarchy).SelectMany(g => g.m_components).OfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => EngineHost.Active<T>().FirstOrDefault();
 
         // A deep copy of the hierarchy; references inside it point at the copies
         public static GameObject Instantiate(GameObject original, Transform parent, bool worldPositionStays = false)
@@ -73,23 +72,33 @@ namespace UnityEngine
             return go;
         }
 
-        // Copies what Unity would serialize (public or [SerializeField] fields; every field of stand-in types), pointing references inside the copy at the copies
+        // Copies what Unity would serialize, pointing references inside the copy at the copies
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
-            for (Type t = from.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            foreach (FieldInfo f in Fields(from.GetType()))
+                if (Serialized(f))
                 {
-                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(f.FieldType)
-                        || !(f.IsPublic || f.IsDefined(typeof(SerializeField)) || IsStandIn(t)))
-                        continue;
-                    bool ok;
-                    object v = CopyValue(f.GetValue(from), map, out ok);
+                    object v = CopyValue(f.GetValue(from), map, out bool ok);
                     if (ok)
                         f.SetValue(to, v);
                 }
         }
 
-        static bool IsStandIn(Type t) => t.Assembly == typeof(Object).Assembly || t.Assembly.GetName().Name == "Plugins";
+        // instance fields of a type and its bases
+        internal static IEnumerable<FieldInfo> Fields(Type type)
+        {
+            for (Type t = type; t != null; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return f;
+        }
+
+        // public or [SerializeField] fields, not [NonSerialized] nor delegates; every field of stand-in types
+        internal static bool Serialized(FieldInfo f)
+        {
+            Assembly a = f.DeclaringType.Assembly;
+            return !f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+                && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || a == typeof(Object).Assembly || a.GetName().Name == "Plugins");
+        }
 
         // inside a copied value, what can't be copied is shared
         static object Share(object v, Dictionary<Object, Object> map)
@@ -120,12 +129,11 @@ namespace UnityEngine
                     r.Add(Share(e, map));
                 return r;
             }
-            if ((t.Attributes & TypeAttributes.Serializable) != 0 && !(v is IEnumerable))
+            if (t.IsDefined(typeof(SerializableAttribute)) && !(v is IEnumerable))
             {
                 object r = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
-                for (Type b = t; b != null && b != typeof(object); b = b.BaseType)
-                    foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        f.SetValue(r, Share(f.GetValue(v), map));
+                foreach (FieldInfo f in Fields(t))
+                    f.SetValue(r, Share(f.GetValue(v), map));
                 return r;
             }
             ok = false;

@@ -6,8 +6,7 @@ namespace UnityEngine
 {
     public enum CollisionDetectionMode
     {
-        Discrete,
-        Continuous,
+        Continuous = 1,
         ContinuousDynamic
     }
 
@@ -19,13 +18,11 @@ namespace UnityEngine
 
     public abstract class Collider : Component
     {
-        bool m_enabled = true;
-
-        public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
+        public bool enabled { get; set; } = true;
         public bool isTrigger;
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         public abstract Bounds bounds { get; }
-        internal bool live => m_enabled && !m_destroyed && gameObject.activeInHierarchy;
+        internal bool live => enabled && !m_destroyed && gameObject.activeInHierarchy;
     }
 
     // 2D physics is not simulated; the type is only switched on and off
@@ -58,14 +55,13 @@ namespace UnityEngine
     {
         public Vector3 point;
         public float distance;
-        public Collider collider;
     }
 
     public static class Physics
     {
         static HashSet<(Collider, Collider)> s_touching = new HashSet<(Collider, Collider)>();
 
-        static IEnumerable<Collider> Live() => EngineHost.s_objects.Where(g => g.activeInHierarchy).SelectMany(g => g.m_components).OfType<Collider>().Where(c => c.live);
+        static IEnumerable<Collider> Live() => EngineHost.Active<Collider>().Where(c => c.live);
 
         // nearest collider box in front of the origin (a box holding the origin is not hit, as in Unity)
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -76,7 +72,7 @@ namespace UnityEngine
             foreach (Collider c in Live())
                 if ((layerMask & 1 << c.gameObject.layer) != 0 && Enter(c.bounds, origin, dir, out float t) && t <= maxDistance && (!hit || t < hitInfo.distance))
                 {
-                    hitInfo = new RaycastHit { point = origin + dir * t, distance = t, collider = c };
+                    hitInfo = new RaycastHit { point = origin + dir * t, distance = t };
                     hit = true;
                 }
             return hit;

@@ -10,25 +10,16 @@ using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
-    public static class PrefabList
+    static class PrefabList
     {
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
         static readonly Regex s_assign = new Regex(@"\s+(?=[\w.]+\.\w+=)"), s_first = new Regex(@"(^|\s)[\w.]+\.\w+="),
             s_line = new Regex("^(?:\"([^\"]*)\"|(\\S+))\\s*(.*)$");
 
-        // A template (live = false: no Awake/Update until instantiated) or a live object
-        public static GameObject Build(string text, bool live)
-        {
-            GameObject root = Parse(text);
-            if (live)
-                root.MakeLive();
-            return root;
-        }
-
         // A scene: the first path names are roots
         internal static void BuildScene(string text)
         {
-            GameObject top = Parse(text);
+            GameObject top = Build(text);
             foreach (Transform t in top.transform.m_children.ToArray())
             {
                 t.SetParent(null, false);
@@ -36,7 +27,8 @@ namespace UnityEngine
             }
         }
 
-        static GameObject Parse(string text)
+        // A template: no Awake/Update until it is instantiated or made live
+        internal static GameObject Build(string text)
         {
             var root = new GameObject("New Game Object", false);
             var sets = new List<(object target, string member, string value)>();

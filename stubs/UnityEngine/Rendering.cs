@@ -1,6 +1,5 @@
 // Stand-in for Unity's rendering types (UnityEngine): renderers, materials, textures, cameras, fog and gizmos hold their values and draw nothing; cameras project.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -9,10 +8,8 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        bool m_enabled = true;
         Material m_shared;
 
-        public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
         // a renderer always has a material; with no art it is a blank one
         public Material sharedMaterial { get { return m_shared ?? (m_shared = new Material()); } set { m_shared = value; } }
     }
@@ -22,16 +19,15 @@ namespace UnityEngine
         public Transform rootBone;
     }
 
+    // nothing is drawn: shader values are not kept
     public class Material : Object
     {
-        readonly Dictionary<string, object> m_values = new Dictionary<string, object>();
-
         public int renderQueue = 2000;
 
         internal Material() { }
 
-        public void SetColor(string key, Color value) { m_values[key] = value; }
-        public void SetVector(string key, Vector4 value) { m_values[key] = value; }
+        public void SetColor(string key, Color value) { }
+        public void SetVector(string key, Vector4 value) { }
     }
 
     public enum TextureFormat
@@ -45,36 +41,25 @@ namespace UnityEngine
         public int height { get; protected set; }
     }
 
+    // a copy of the screen, where nothing is drawn: every pixel stays black
     public class Texture2D : Texture
     {
-        readonly byte[] m_rgb;
-
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
             this.width = width;
             this.height = height;
-            m_rgb = new byte[width * height * 3];
         }
 
-        // copies from the screen, where nothing is drawn: black
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            for (int y = 0; y < (int)source.height && destY + y < height; y++)
-                Array.Clear(m_rgb, ((destY + y) * width + destX) * 3, Math.Min((int)source.width, width - destX) * 3);
-        }
-
+        public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
 
-        // an 8-bit RGB PNG; its rows go top down, Unity's y goes up
+        // an 8-bit RGB PNG: each row a filter byte (0) and its black pixels
         public byte[] EncodeToPNG()
         {
             var raw = new MemoryStream();
             using (var z = new ZLibStream(raw, CompressionLevel.Fastest, true))
-                for (int y = height - 1; y >= 0; y--)
-                {
-                    z.WriteByte(0);
-                    z.Write(m_rgb, y * width * 3, width * 3);
-                }
+                for (int y = 0; y < height; y++)
+                    z.Write(new byte[1 + width * 3]);
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
             Chunk(png, "IHDR", Be(width).Concat(Be(height)).Concat(new byte[] { 8, 2, 0, 0, 0 }).ToArray());
@@ -141,8 +126,7 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
 
-        public static Camera main => EngineHost.s_objects.Where(g => g.activeInHierarchy && g.tag == "MainCamera")
-            .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+        public static Camera main => EngineHost.Active<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.CompareTag("MainCamera"));
 
         // perspective over the whole screen: (0,0) bottom left, (1,1) top right, z the depth in front of the camera
         public Vector3 WorldToViewportPoint(Vector3 p)

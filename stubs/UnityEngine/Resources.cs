@@ -5,24 +5,19 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Text;
 
 namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        [NonSerialized] byte[] m_bytes;
+        internal TextAsset(string text) { this.text = text; }
 
-        internal TextAsset(byte[] bytes) { m_bytes = bytes; }
-
-        public string text => Encoding.UTF8.GetString(m_bytes);
-        public byte[] bytes => m_bytes;
+        public string text { get; }
     }
 
     public static class Resources
     {
         static readonly Dictionary<(string, Type), Object> s_cache = new Dictionary<(string, Type), Object>();
-        static readonly string[] s_textExts = { ".json", ".txt", ".bytes" };
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
@@ -38,9 +33,10 @@ namespace UnityEngine
         {
             string full = Path.Combine(EngineHost.ResourcesDir, path);
             string dir = Path.GetDirectoryName(full), file = Path.GetFileName(full);
-            string[] found = Directory.Exists(dir) ? Directory.GetFiles(dir, file + ".*") : new string[0];
+            // names are matched regardless of case, as Unity's Resources does
+            string[] found = Directory.Exists(dir) ? Directory.GetFiles(dir, file + ".*", new EnumerationOptions { MatchCasing = MatchCasing.CaseInsensitive }) : new string[0];
             string prefab = found.FirstOrDefault(f => f.EndsWith(".prefab"));
-            string text = found.FirstOrDefault(f => s_textExts.Contains(Path.GetExtension(f)));
+            string text = found.FirstOrDefault(f => f.EndsWith(".json") || f.EndsWith(".txt"));
             bool anyType = type == typeof(Object);
             if (prefab != null && (anyType || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
             {
@@ -49,12 +45,12 @@ namespace UnityEngine
                     var go = (GameObject)Load(path, typeof(GameObject));
                     return anyType ? go : go.GetComponent(type);
                 }
-                GameObject template = PrefabList.Build(File.ReadAllText(prefab), false);
+                GameObject template = PrefabList.Build(File.ReadAllText(prefab));
                 template.name = file;
                 return template;
             }
             if (text != null && (anyType || type == typeof(TextAsset)))
-                return new TextAsset(File.ReadAllBytes(text)) { name = file };
+                return new TextAsset(File.ReadAllText(text)) { name = file };
             if (anyType || type == typeof(GameObject) || type == typeof(TextAsset) || typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
                 return null;
             var blank = (Object)(type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null

@@ -1,9 +1,7 @@
 // Stand-in for Unity's SceneManagement (UnityEngine.SceneManagement) and AsyncOperation: scenes load at the start of the next frame.
-using UnityEngine.SceneManagement;
-
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public bool isDone { get; internal set; }
         public float progress => isDone ? 1f : 0f;
@@ -22,8 +20,6 @@ namespace UnityEngine.SceneManagement
         internal static Scene s_active;
 
         public static Scene GetActiveScene() => s_active;
-
-        public static void LoadScene(string name) { LoadSceneAsync(name); }
 
         public static AsyncOperation LoadSceneAsync(string name)
         {

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using Xunit;
 
 // Main-city sign-in, story dialogs, newbie guide steps, star rewards and fragment exchange
@@ -14,16 +12,8 @@ public class CitySignGuideTests
     static (string, string) SignedYesterday(int day) =>
         ("Player_SignDayFlag", "{\"m_login_reward_timestamp\":" + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 86400) + ",\"m_login_reward_day\":" + day + "}");
 
-    // the screens printed by each `show`, and the save's key afterwards
-    static (string[] shows, Func<string, JsonNode> save) Run(string commands, params (string, string)[] keys)
-    {
-        var dir = Directory.CreateTempSubdirectory("game-test-").FullName;
-        var file = GameRun.CitySave(4321, 77, 25, keys.Prepend(("Player_DungeonDataFlag", "{\"m_cur\":1001002}")).ToArray());
-        File.WriteAllText(Path.Combine(dir, file.Item1), file.Item2);
-        var shows = GameRun.RunIn(dir, "wait 5\n" + commands).Split(" shown");
-        var prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "playerprefs.json")));
-        return (shows, key => JsonNode.Parse((string)prefs["strings"][key]));
-    }
+    static GameRun.Boot Run(string commands, params (string, string)[] keys) =>
+        GameRun.Run("wait 5\n" + commands, GameRun.CitySave(4321, 77, 25, keys.Prepend(("Player_DungeonDataFlag", "{\"m_cur\":1001002}")).ToArray()));
 
     [Fact]
     public void NewDaySignInGivesTodaysRewardOnce()

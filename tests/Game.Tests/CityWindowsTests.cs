@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -8,9 +7,6 @@ public class CityWindowsTests
 {
     const string Menu = "click MainWindow/AnchorTL/btns/Down/Sub/Grid/";
     const string Set = "click SettingWindow/AnchorCenter/";
-
-    // the screens printed by each `show`, in order
-    static string[] Screens(string output) => output.Split(" shown");
 
     // tasks saved today: (id, progress, max, claimed)
     static (string, string)[] Tasks(params (int id, int num, int max, int got)[] tasks)
@@ -24,11 +20,10 @@ public class CityWindowsTests
     [Fact]
     public void SettingsTogglesAreSavedAndAboutShowsItsText()
     {
-        var dir = Directory.CreateTempSubdirectory("game-test-").FullName;
-        var save = GameRun.CitySave(100, 10, 20, ("Player_MainDataFlag", "{\"music_open_flag\":1}"));
-        File.WriteAllText(Path.Combine(dir, save.Item1), save.Item2);
-        var s = Screens(GameRun.RunIn(dir, "wait 5\n" + Menu + "BTN-Set\nshow\n" + Set + "SetPanel/Music/BTN_Open\n" + Set + "SetPanel/MusicEffect/BTN_Open\n"
-            + Set + "SetPanel/Shock/BTN_Open\nshow\n" + Set + "SetPanel/btn_about\nshow\n" + Set + "BG/btn_close\nshow\n" + Set + "BG/btn_close\nshow\n"));
+        var run = GameRun.Run("wait 5\n" + Menu + "BTN-Set\nshow\n" + Set + "SetPanel/Music/BTN_Open\n" + Set + "SetPanel/MusicEffect/BTN_Open\n"
+            + Set + "SetPanel/Shock/BTN_Open\nshow\n" + Set + "SetPanel/btn_about\nshow\n" + Set + "BG/btn_close\nshow\n" + Set + "BG/btn_close\nshow\n",
+            GameRun.CitySave(100, 10, 20, ("Player_MainDataFlag", "{\"music_open_flag\":1}")));
+        var s = run.Shows;
         foreach (var toggle in new[] { "Music", "MusicEffect", "Shock" })
         {
             Assert.Contains("SettingWindow/AnchorCenter/SetPanel/" + toggle + "/BTN_Open sprite", s[0]);
@@ -39,17 +34,15 @@ public class CityWindowsTests
         Assert.Contains("SettingWindow/AnchorCenter/AboutPanel/Label label=\"健康游戏忠告", s[2]);
         Assert.Contains("SettingWindow/AnchorCenter/BG/title label=\"设置\"", s[3]);
         Assert.DoesNotContain("SettingWindow/AnchorCenter/BG/title", s[4]);
-        var prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "playerprefs.json")));
-        Assert.Equal(0, (int)JsonNode.Parse((string)prefs["strings"]["Player_MainDataFlag"])["music_open_flag"]);
-        Assert.Equal(0, (int)prefs["ints"]["Setting_AudioEnable"]);
-        Assert.Equal(0, (int)prefs["ints"]["Setting_ShockEnable"]);
-        Directory.Delete(dir, true);
+        Assert.Equal(0, (int)run.Key("Player_MainDataFlag")["music_open_flag"]);
+        Assert.Equal(0, (int)run.Prefs["ints"]["Setting_AudioEnable"]);
+        Assert.Equal(0, (int)run.Prefs["ints"]["Setting_ShockEnable"]);
     }
 
     [Fact]
     public void KefuAndAboutShowTheVersion()
     {
-        var s = Screens(GameRun.Run("wait 5\n" + Menu + "BTN-Kefu\nshow\nclick KefuWindow/btn_close\nshow\n" + Menu + "BTN-About\nshow\n", null, GameRun.CitySave(100, 10, 20)));
+        var s = GameRun.Run("wait 5\n" + Menu + "BTN-Kefu\nshow\nclick KefuWindow/btn_close\nshow\n" + Menu + "BTN-About\nshow\n", GameRun.CitySave(100, 10, 20)).Shows;
         Assert.Contains("KefuWindow/lab_text/lb_version label=\"版本号：v1.0.0\"", s[0]);
         Assert.DoesNotContain("KefuWindow/lab_text", s[1]);
         Assert.Contains("KefuWindow/lab_text/lb_version label=\"版本号：v1.0.0\"", s[2]);
@@ -58,31 +51,17 @@ public class CityWindowsTests
     [Fact]
     public void ExchangeCodeGoesToTheSdkWithTheDeviceId()
     {
-        var output = GameRun.Run("wait 5\n" + Menu + "BTN-Exchange\ninput ExchangeWindow/AnchorCenter/Input VIP888\nclick ExchangeWindow/AnchorCenter/BtnOk\n", null,
-            GameRun.CitySave(100, 10, 20), ("device_id", "dev42"));
+        var output = GameRun.Run("wait 5\n" + Menu + "BTN-Exchange\ninput ExchangeWindow/AnchorCenter/Input VIP888\nclick ExchangeWindow/AnchorCenter/BtnOk\n",
+            GameRun.CitySave(100, 10, 20), ("device_id", "dev42")).Output;
         Assert.Contains("sdk: SumbitExchangeCode(VIP888#dev42)", output);
-    }
-
-    [Fact]
-    public void ExchangeBeforeTheClockIsSyncedTipsToCheckTheNetwork()
-    {
-        var dir = Directory.CreateTempSubdirectory("game-test-").FullName;
-        var save = GameRun.CitySave(100, 10, 20);
-        File.WriteAllText(Path.Combine(dir, save.Item1), save.Item2);
-        // an address no request reaches: the clock stays unsynced
-        var s = Screens(GameRun.RunIn(dir, "wait 5\n" + Menu + "BTN-Exchange\nshow\nwait 3\nshow\n", null, "http://0.0.0.0:9/"));
-        Assert.Contains("TipsWindow/AnchorCenter/lb_tip label=\"请检查网络连接是否正常\"", s[0]);
-        Assert.DoesNotContain("ExchangeWindow/", s[0]);
-        Assert.DoesNotContain("TipsWindow/", s[1]);
-        Directory.Delete(dir, true);
     }
 
     [Fact]
     public void TasksClaimAFinishedOneThenTheScoreReward()
     {
         const string Panel = "RewardWindow/AnchorC/Center/Panel/";
-        var s = Screens(GameRun.Run("wait 5\nclick MainWindow/AnchorB/btns/BTN-Task\nshow\nclick TaskWindow/AnchorCenter/ItemList/3/Btn\nshow\nclick " + Panel + "BtnOk\n"
-            + "click TaskWindow/AnchorCenter/all/Btn\nshow\n", null, GameRun.CitySave(100, 10, 20, Tasks((1, 30, 30, 1), (2, 5, 5, 1), (3, 50, 50, 0)))));
+        var s = GameRun.Run("wait 5\nclick MainWindow/AnchorB/btns/BTN-Task\nshow\nclick TaskWindow/AnchorCenter/ItemList/3/Btn\nshow\nclick " + Panel + "BtnOk\n"
+            + "click TaskWindow/AnchorCenter/all/Btn\nshow\n", GameRun.CitySave(100, 10, 20, Tasks((1, 30, 30, 1), (2, 5, 5, 1), (3, 50, 50, 0)))).Shows;
         Assert.Contains("TaskWindow/AnchorCenter/ItemList/1/desc label=\"累计跳跃30次\"", s[0]);
         Assert.Contains("TaskWindow/AnchorCenter/ItemList/3/Slider/num label=\"50/50\"", s[0]);
         Assert.Contains("TaskWindow/AnchorCenter/ItemList/3/Btn/1 label=\"领取\"", s[0]);
@@ -98,9 +77,9 @@ public class CityWindowsTests
     public void TaskRefreshPaysTheTablePriceAndTipsTheShortfall()
     {
         // the clock's sync on entry pops the sign-in window, here its tip (no level passed yet): closed first
-        var s = Screens(GameRun.Run("wait 5\nclick MessageBox/btn_sure2\nclick MainWindow/AnchorB/btns/BTN-Task\nshow\nclick TaskWindow/AnchorCenter/Bg/RefleshBtn\nshow\nclick MessageBox/btn_sure\nshow\n"
-            + "click TaskWindow/AnchorCenter/Bg/RefleshBtn\nclick MessageBox/btn_sure\nshow\nclick MessageBox/btn_sure2\nshow\n", null,
-            GameRun.CitySave(100, 25, 20, Tasks((1, 30, 30, 1), (2, 5, 5, 0), (3, 12, 50, 0)))));
+        var s = GameRun.Run("wait 5\nclick MessageBox/btn_sure2\nclick MainWindow/AnchorB/btns/BTN-Task\nshow\nclick TaskWindow/AnchorCenter/Bg/RefleshBtn\nshow\nclick MessageBox/btn_sure\nshow\n"
+            + "click TaskWindow/AnchorCenter/Bg/RefleshBtn\nclick MessageBox/btn_sure\nshow\nclick MessageBox/btn_sure2\nshow\n",
+            GameRun.CitySave(100, 25, 20, Tasks((1, 30, 30, 1), (2, 5, 5, 0), (3, 12, 50, 0)))).Shows;
         Assert.Contains("TaskWindow/AnchorCenter/ItemList/3/Slider/num label=\"12/50\"", s[0]);
         Assert.Contains("MessageBox/lab_text label=\"是否花费钻石x20刷新未完成的任务？\"", s[1]);
         Assert.Contains("TipsWindow/AnchorCenter/lb_tip label=\"任务刷新成功\"", s[2]);

@@ -12,10 +12,9 @@ public class HeroesTests
 
     // 关羽 at level 1 deployed, the first level passed (hero level-up is open), these items; later keys override
     static string[] Run(string commands, string items, params (string, string)[] keys) =>
-        GameRun.Run("wait 6\n" + commands + "show\n", null, GameRun.CitySave(0, 0, 20, new[] {
-            ("Player_ItemDatasFlag", "[" + items + "]"), ("Player_PlayerDatasFlag", "[{\"id\":11006,\"level\":1}]"),
-            ("Player_MainDataFlag", "{\"m_heroId1\":11006}"), ("Player_DungeonDataFlag", "{\"m_cur\":1001002}"),
-            ("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001001,\"dung_st1\":1}]") }.Concat(keys).ToArray())).Split(" shown");
+        GameRun.Run("wait 6\n" + commands + "show\n", GameRun.CitySave(0, 0, 20, new[] {
+            ("Player_ItemDatasFlag", "[" + items + "]"), ("Player_MainDataFlag", "{\"m_heroId1\":11006}"), ("Player_DungeonDataFlag", "{\"m_cur\":1001002}"),
+            ("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001001,\"dung_st1\":1}]") }.Concat(keys).ToArray())).Shows;
 
     [Fact]
     public void HeroCardShowsTheCounsellorBonusAndSwitchesHeroes()

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -16,26 +14,16 @@ public class LevelsTests
     const string Ok = "click RewardWindow/AnchorC/Center/Panel/BtnOk\n";
 
     // a city save past the newbie guide, these levels passed with one star
-    static (string, string) Save(int stamina, params int[] passed) => GameRun.CitySave(4321, 77, stamina, ("Player_GuideDataFlag", "{\"m_guide_id\":9999}"),
+    static (string, string) Save(int stamina, params int[] passed) => GameRun.CitySave(4321, 77, stamina,
         ("Player_DungeonDataFlag", "{\"m_cur\":" + (passed.Length > 0 ? passed.Max() : 1001001) + "}"),
         ("Player_DungeonSubDatasFlag", "[" + string.Join(",", passed.Select(id => "{\"dung_id\":" + id + ",\"dung_st1\":1}")) + "]"));
 
     static string Play(int id) => Map + "click " + Dun + id / 1000 + "/" + (id % 1000).ToString("000") + "\nclick " + Detail + "Bg/BTN-Play\n";
 
-    // the screens of each show, and the save's values afterwards
-    static (string[] s, string save) Run(string commands, (string, string) save, Func<string, string> next = null)
-    {
-        var dir = Directory.CreateTempSubdirectory("game-test-").FullName;
-        File.WriteAllText(Path.Combine(dir, save.Item1), save.Item2);
-        var s = GameRun.RunIn(dir, commands, null, null, next).Split(" shown");
-        var prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "playerprefs.json")))["strings"].AsObject();
-        return (s, string.Join("\n", prefs.Select(kv => (string)kv.Value)));
-    }
-
     [Fact]
     public void MapShowsStarsAndLocksAndStartSpendsStaminaIntoTheLevelGoals()
     {
-        var (s, save) = Run(Map + "show\nclick " + Dun + "1001/004\nclick " + Dun + "1001/003\nshow\nclick " + Detail + "Bg/BTN-Play\nwait 12\nshow\n", Save(25, 1001001, 1001002));
+        var (s, save) = GameRun.Run(Map + "show\nclick " + Dun + "1001/004\nclick " + Dun + "1001/003\nshow\nclick " + Detail + "Bg/BTN-Play\nwait 12\nshow\n", Save(25, 1001001, 1001002));
         Assert.Contains(Dun + "1001/001/star/1 sprite=lab-dengji001", s[0]);
         Assert.Contains(Dun + "1001/001/star/2 sprite=lab-dengji002", s[0]);
         Assert.Contains(Dun + "1001/003 sprite=btn-dunzi001", s[0]);
@@ -48,13 +36,13 @@ public class LevelsTests
         Assert.Contains("sdk: ConsumeItem(3#仙桃#5#关卡消耗)", s[2]);
         Assert.Contains("HUDWindow/Panel_TopRight/goal/2/dec label=\"分数", s[2]);
         Assert.Contains("HUDWindow/Panel_TopRight/goal/3/dec label=\"击杀0/8\"", s[2]);
-        Assert.Contains("\"id\":3,\"num\":20}", save);
+        Assert.Contains("\"id\":3,\"num\":20}", save("Player_ItemDatasFlag").ToJsonString());
     }
 
     [Fact]
     public void StartShortOfStaminaShowsTheTipAndStaysOnTheMap()
     {
-        var (s, _) = Run(Play(1001003) + "show\n", Save(2, 1001001, 1001002));
+        var (s, _) = GameRun.Run(Play(1001003) + "show\n", Save(2, 1001001, 1001002));
         Assert.Contains("MessageBox/lab_text label=\"仙桃不足，观看视频可免费获得仙桃，\\n是否前往？\"", s[0]);
         Assert.Contains(Detail + "Bg/BTN-Play", s[0]);
         Assert.DoesNotContain("sdk: BeginLevel", s[0]);
@@ -63,7 +51,7 @@ public class LevelsTests
     [Fact]
     public void PassGivesStarsBoxesAndRewardsAndTheMapOpensTheNextLevel()
     {
-        var (s, save) = Run(Play(1001001) + "wait 25\nshow\n" + Box + "ItemList/box_item_2/box_close\nwait 2\nshow\n" + Box + "Panel/btn_left\nwait 3\n" + Ok + "wait 2\nshow\n"
+        var (s, save) = GameRun.Run(Play(1001001) + "wait 25\nshow\n" + Box + "ItemList/box_item_2/box_close\nwait 2\nshow\n" + Box + "Panel/btn_left\nwait 3\n" + Ok + "wait 2\nshow\n"
             + "click " + Bg + "BTN_Strong\nwait 5\nshow\n", Save(25));
         Assert.Contains("sdk: CompleteLevel(1001001)", s[0]);
         Assert.Contains("ItemList/box_item_6/box_close sprite=box-close", s[0]);
@@ -77,8 +65,8 @@ public class LevelsTests
         Assert.Contains(Dun + "1001/002 sprite=btn-dunzi001", s[3]);
         Assert.Contains(Detail + "Bg/levelname label=\"黄巾之乱\"", s[3]);
         Assert.Contains("MainFrameTopWindow/AnchorT/Diamond/Num label=\"87\"", s[3]);
-        Assert.Contains("{\"dung_id\":1001001,\"dung_st1\":1,\"dung_st2\":1,\"dung_st3\":0", save);
-        Assert.Contains("{\"id\":2,\"num\":" + (4321 + 500 + 21) + "}", save);
+        Assert.Contains("{\"dung_id\":1001001,\"dung_st1\":1,\"dung_st2\":1,\"dung_st3\":0", save("Player_DungeonSubDatasFlag").ToJsonString());
+        Assert.Contains("{\"id\":2,\"num\":" + (4321 + 500 + 21) + "}", save("Player_ItemDatasFlag").ToJsonString());
     }
 
     [Theory]
@@ -88,21 +76,21 @@ public class LevelsTests
     [InlineData("strengthen", "StrengthenWindow/AnchorT/SCV_Items/Item/StrengthenItem2/lb_name label=\"护盾\"")]
     public void FailShowsTheRemainingGoalAndEachHelpButtonOpensItsCityWindow(string way, string window)
     {
-        var (s, save) = Run(Play(1001004) + "wait 32\nclick HUDWindow/Panel_Center/ReviveDialog/btn_exit\nwait 3\nshow\nclick LevelResultWindow/AnchorTop/FailPanel/ways/btn_" + way + "\nwait 5\nshow\n",
+        var (s, save) = GameRun.Run(Play(1001004) + "wait 32\nclick HUDWindow/Panel_Center/ReviveDialog/btn_exit\nwait 3\nshow\nclick LevelResultWindow/AnchorTop/FailPanel/ways/btn_" + way + "\nwait 5\nshow\n",
             Save(25, 1001001, 1001002, 1001003));
         Assert.Contains("sdk: FailLevel(1001004#关卡星数不足)", s[0]);
         Assert.Contains(Bg + "fail_star sprite=bg-shibai", s[0]);
         Assert.Contains("FailPanel/lb_name label=\"飞行900米\"", s[0]);
         Assert.Matches("FailPanel/lb_task label=\"还差\\d+米即可通关\"", s[0]);
         Assert.Contains(window, s[1]);
-        Assert.DoesNotContain("\"dung_id\":1001004", save);
+        Assert.DoesNotContain("\"dung_id\":1001004", save("Player_DungeonSubDatasFlag").ToJsonString());
     }
 
     // a player watching the screen: rolls now and then into the boss's summoned monsters and answers each QTE arrow (its angle) with a swipe
     static (string all, int answered) Boss(Func<string, string> answer)
     {
         int n = 0, answered = 0;
-        var (s, _) = Run(Play(1002001) + "wait 15\nshow\n", Save(25, 1001001, 1001002, 1001003, 1001004), last =>
+        var all = GameRun.Run(Play(1002001) + "wait 15\nshow\n", null, last =>
         {
             if (!last.Contains(" shown"))
                 return "show";
@@ -113,8 +101,8 @@ public class LevelsTests
                 return n % 15 == 0 ? "swipe down" : "wait 0.1";
             answered++;
             return "swipe " + answer(arrow.Groups[1].Value);
-        });
-        return (string.Join(" shown", s), answered);
+        }, Save(25, 1001001, 1001002, 1001003, 1001004)).Output;
+        return (all, answered);
     }
 
     [Fact]
@@ -144,7 +132,7 @@ public class LevelsTests
     [Fact]
     public void FirstStartPlaysTheNewbieLevelWithItsGuideStepsIntoTheCity()
     {
-        var (s, save) = Run("wait 10\nshow\nswipe left\nwait 4\nswipe right\nwait 4\nswipe up\nwait 4\nswipe down\nwait 8\n" + Box + "ItemList/box_item_1/box_close\nwait 2\n"
+        var (s, save) = GameRun.Run("wait 10\nshow\nswipe left\nwait 4\nswipe right\nwait 4\nswipe up\nwait 4\nswipe down\nwait 8\n" + Box + "ItemList/box_item_1/box_close\nwait 2\n"
             + Box + "Panel/btn_left\nwait 3\n" + Ok + "wait 2\nshow\nclick GuideWindow/Center/Cursor\nwait 2\n" + Ok + "click " + Bg + "BTN_Back\nwait 5\nshow\n", GameRun.Save());
         Assert.Contains("GuideWindow/Center/Msg label=\"主公，向左滑动，换到左边的路\"", s[0]);
         Assert.Contains("HUDWindow/Panel_TopRight/goal/1/dec", s[0]);
@@ -152,7 +140,7 @@ public class LevelsTests
         Assert.Contains("GuideWindow/Center/Msg label=\"恭喜主公通关，关羽前来相助！\"", s[1]);
         Assert.Contains("MainWindow/AnchorB/btns/BTN-LevelStart", s[2]);
         Assert.Contains("GuideWindow/Center/Msg label=\"主公，黄巾作乱，点这里出征平乱！\"", s[2]);
-        Assert.Contains("{\"m_guide_id\":1086}", save);
-        Assert.Contains("{\"dung_id\":1001001,\"dung_st1\":1", save);
+        Assert.Equal(1086, (int)save("Player_GuideDataFlag")["m_guide_id"]);
+        Assert.Contains("{\"dung_id\":1001001,\"dung_st1\":1", save("Player_DungeonSubDatasFlag").ToJsonString());
     }
 }

@@ -17,7 +17,7 @@ public class RunTests
     static readonly (string, string)[] Unlocked = { ("Player_DungeonDataFlag", "{\"m_cur\":1001004}"), ("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001003,\"dung_st1\":1}]") };
 
     static string[] Run(string commands, int gold = 4321, params (string, string)[] keys) =>
-        GameRun.Run(Shop + commands + "show\n", null, GameRun.CitySave(gold, 77, 25, Unlocked.Concat(keys).ToArray())).Split(" shown");
+        GameRun.Run(Shop + commands + "show\n", GameRun.CitySave(gold, 77, 25, Unlocked.Concat(keys).ToArray())).Shows;
 
     static int Num(string screen, string path) => int.Parse(Regex.Match(screen, Regex.Escape(path) + " label=\"(\\d+)").Groups[1].Value);
 

@@ -11,16 +11,14 @@ public class ShopsTests
     const string Item = "ShopWindow/AnchorT/SCV_Items/Item/ShopItem(Clone)/";
     const string Row = "StrengthenWindow/AnchorT/SCV_Items/Item/StrengthenItem";
 
-    static string[] Screens(string output) => output.Split(" shown");
-
-    static string Run(int gold, int diamonds, string commands, System.Action<System.Reflection.Assembly> host = null) =>
-        GameRun.Run(Boot + commands + "show\n", host, GameRun.CitySave(gold, diamonds, 20));
+    static GameRun.Boot Run(string commands, int diamonds = 77, System.Action<System.Reflection.Assembly> host = null) =>
+        GameRun.Run(Boot + commands + "show\n", host, null, GameRun.CitySave(4321, diamonds, 20));
 
     [Fact]
     public void ShopFromGoldShortfallSellsGoldForDiamondsOncePerDay()
     {
-        var s = Screens(Run(4321, 77, "click MainWindow/AnchorC/player/BTN-Items\nclick " + Row + "2/btn_buy\nshow\nclick MessageBox/btn_sure\nshow\nclick "
-            + Item + "btn_buy\nshow\nclick RewardWindow/AnchorC/Center/Panel/BtnOk\n"));
+        var s = Run("click MainWindow/AnchorC/player/BTN-Items\nclick " + Row + "2/btn_buy\nshow\nclick MessageBox/btn_sure\nshow\nclick "
+            + Item + "btn_buy\nshow\nclick RewardWindow/AnchorC/Center/Panel/BtnOk\n").Shows;
         Assert.Contains("MessageBox/lab_text label=\"金币不足，是否前往商店购买？\"", s[0]);
         Assert.Contains("ShopWindow/AnchorT/BG/title label=\"金币商店\"", s[1]);
         Assert.Contains(Item + "btn_buy/Label label=\"20\"", s[1]);
@@ -34,7 +32,7 @@ public class ShopsTests
     [Fact]
     public void ShopMoneyPackIsRefusedUnpaid()
     {
-        var s = Screens(Run(4321, 77, Store + "click PurchaseWindow/AnchorTop/First/SCV_Items/Item2/btn_buy\nclick MessageBox/btn_sure\nshow\nclick " + Item + "btn_buy\n"));
+        var s = Run(Store + "click PurchaseWindow/AnchorTop/First/SCV_Items/Item2/btn_buy\nclick MessageBox/btn_sure\nshow\nclick " + Item + "btn_buy\n").Shows;
         Assert.Contains("ShopWindow/AnchorT/BG/title label=\"钻石商店\"", s[0]);
         Assert.Contains(Item + "btn_buy/Label label=\"6元\"", s[0]);
         Assert.Contains("sdk: Purchase(40060101#", s[1]);
@@ -44,11 +42,12 @@ public class ShopsTests
     }
 
     [Fact]
-    public void StoreListsItsTabsAndABoxOpensIntoItsRewards()
+    public void StoreListsItsTabsAndBoxesOpenForDiamondsOrAfterAnAd()
     {
-        var s = Screens(Run(4321, 500, "click MainWindow/AnchorTR/btns/grid/BTN-Gift\nshow\nclick GiftBagWindow/AnchorCenter/Panel/btn_close\n"
+        var s = Run("click MainWindow/AnchorTR/btns/grid/BTN-Gift\nshow\nclick GiftBagWindow/AnchorCenter/Panel/btn_close\n"
             + "click PurchaseWindow/AnchorTop/First/SCV_Items/Item2/btn_info\nshow\nclick PurchaseWindow/AnchorCenter/ItemInfoPanel/box_close\n"
-            + "click PurchaseWindow/AnchorTop/First/SCV_Items/Item2/btn_buy\nwait 3\nshow\nclick LuckyBoxWindow/AnchorCenter/btn_sure\nclick PurchaseWindow/AnchorTop/btn_res\n"));
+            + "click PurchaseWindow/AnchorTop/First/SCV_Items/Item2/btn_buy\nwait 3\nshow\nclick LuckyBoxWindow/AnchorCenter/btn_sure\n"
+            + "click PurchaseWindow/AnchorTop/First/SCV_Items/Item1/btn_buy\nwait 3\nshow\nclick LuckyBoxWindow/AnchorCenter/btn_sure\nclick PurchaseWindow/AnchorTop/btn_res\n", 500).Shows;
         Assert.Contains("GiftBagWindow/AnchorCenter/Panel/BtnOk/Label label=\"6元 购买\"", s[0]);
         Assert.Contains("PurchaseWindow/AnchorTop/First/SCV_Items/Item2/lb_name label=\"黄金宝箱\"", s[0]);
         Assert.Contains("PurchaseWindow/AnchorTop/Second/SCV_Diamond/Item1/btn_buy/lb_price label=\"12元\"", s[0]);
@@ -56,8 +55,13 @@ public class ShopsTests
         Assert.Contains("LuckyBoxWindow/AnchorCenter/icon(Clone)/num label=\"1000\"", s[2]);
         Assert.Contains(Top + "Gold/Num label=\"5321\"", s[2]);
         Assert.Contains(Top + "Diamond/Num label=\"200\"", s[2]);
-        Assert.Contains("PurchaseWindow/AnchorTop/Three/SCV_Three/Item1/lb_name label=\"15000金币\"", s[3]);
-        Assert.Contains("PurchaseWindow/AnchorTop/Fourth/SCV_Fourth/Item1/lb_name label=\"10仙桃\"", s[3]);
+        // the free box: an ad, then the box, no diamonds taken
+        Assert.Contains("sdk: OnShowReward()", s[3]);
+        Assert.Contains("LuckyBoxWindow/AnchorCenter/icon(Clone)/num label=\"1000\"", s[3]);
+        Assert.Contains(Top + "Gold/Num label=\"6321\"", s[3]);
+        Assert.Contains(Top + "Diamond/Num label=\"200\"", s[3]);
+        Assert.Contains("PurchaseWindow/AnchorTop/Three/SCV_Three/Item1/lb_name label=\"15000金币\"", s[4]);
+        Assert.Contains("PurchaseWindow/AnchorTop/Fourth/SCV_Fourth/Item1/lb_name label=\"10仙桃\"", s[4]);
     }
 
     [Fact]
@@ -65,10 +69,10 @@ public class ShopsTests
     {
         const string First = "MainWindow/AnchorTR/btns/grid/BTN-First";
         const string Buy = "click " + First + "\nclick GiftBagWindow/AnchorCenter/Panel/BtnOk\nshow\nclick MessageBox/btn_sure2\n";
-        var unpaid = Screens(Run(4321, 77, Buy));
+        var unpaid = Run(Buy).Shows;
         Assert.Contains("MessageBox/lab_text label=\"支付未完成，购买失败\"", unpaid[0]);
         Assert.Contains(Top + "Gold/Num label=\"4321\"", unpaid[0]);
-        var paid = Screens(Run(4321, 77, Buy + "click RewardWindow/AnchorC/Center/Panel/BtnOk\n", a => a.GetType("Activity").GetField("PayNextPurchase").SetValue(null, true)));
+        var paid = Run(Buy + "click RewardWindow/AnchorC/Center/Panel/BtnOk\n", 77, a => a.GetType("Activity").GetField("PayNextPurchase").SetValue(null, true)).Shows;
         Assert.Contains("RewardWindow/AnchorC/Center/Panel/Item1/num label=\"60\"", paid[0]);
         Assert.Contains(Top + "Gold/Num label=\"9321\"", paid[1]);
         Assert.Contains(Top + "Diamond/Num label=\"137\"", paid[1]);
@@ -79,36 +83,26 @@ public class ShopsTests
     public void AdGrantsDiamondsUpToTheDailyLimit()
     {
         const string Ad = "click MainWindow/AnchorTR/btns/grid/BTN-GG\nclick AdWindow/AnchorT/Btn\nclick RewardWindow/AnchorC/Center/Panel/BtnOk\n";
-        var output = Run(4321, 77, string.Concat(Enumerable.Repeat(Ad, 4)));
+        var output = Run(string.Concat(Enumerable.Repeat(Ad, 4))).Output;
         Assert.Equal(3, output.Split("sdk: OnShowReward()").Length - 1);
         Assert.Contains(Top + "Diamond/Num label=\"137\"", output);
-        Assert.DoesNotContain("BTN-GG sprite", Screens(output)[0]);
-    }
-
-    [Fact]
-    public void FreeBoxOpensAfterAnAdWithoutTakingDiamonds()
-    {
-        var output = Run(4321, 77, Store + "click PurchaseWindow/AnchorTop/First/SCV_Items/Item1/btn_buy\nwait 3\n");
-        Assert.Contains("sdk: OnShowReward()", output);
-        Assert.Contains("LuckyBoxWindow/AnchorCenter/icon(Clone)/num label=\"1000\"", output);
-        Assert.Contains(Top + "Gold/Num label=\"5321\"", output);
-        Assert.Contains(Top + "Diamond/Num label=\"77\"", output);
+        Assert.DoesNotContain("BTN-GG sprite", output);
     }
 
     [Fact]
     public void ShareGrantsGoldUpToTheDailyLimit()
     {
         const string Share = "click MainWindow/AnchorTR/btns/grid/BTN-Share\nclick ShareWindow/AnchorBottom/Panel/btn_shareQQ\nclick RewardWindow/AnchorC/Center/Panel/BtnOk\n";
-        var output = Run(4321, 77, string.Concat(Enumerable.Repeat(Share, 4)));
+        var output = Run(string.Concat(Enumerable.Repeat(Share, 4))).Output;
         Assert.Equal(3, output.Split("sdk: OnQQShare(").Length - 1);
         Assert.Contains(Top + "Gold/Num label=\"5821\"", output);
-        Assert.DoesNotContain("BTN-Share sprite", Screens(output)[0]);
+        Assert.DoesNotContain("BTN-Share sprite", output);
     }
 
     [Fact]
     public void StrengthenTakesGoldRaisesTheLevelAndStopsAtTheCap()
     {
-        var s = Screens(Run(4321, 77, "click MainWindow/AnchorC/player/BTN-Items\nshow\nclick " + Row + "1/btn_buy\nclick " + Row + "1/btn_buy\n"));
+        var s = Run("click MainWindow/AnchorC/player/BTN-Items\nshow\nclick " + Row + "1/btn_buy\nclick " + Row + "1/btn_buy\n").Shows;
         Assert.Contains(Row + "1/cost/lb_num label=\"1000\"", s[0]);
         Assert.Contains(Row + "1/lb_name/dec label=\"当前：磁铁持续8秒\"", s[1]);
         Assert.Contains(Row + "1/btn_lock/Tips label=\"已满级\"", s[1]);

@@ -199,13 +199,13 @@ public class GameState_Kupao: GameState
         });
 
         // 取出money
-        Singleton<AssetMgr>.Instance.LoadUI("HudMoneyText", (prefab) =>
+        Singleton<AssetMgr>.Instance.LoadUI("HUDMoneyText", (prefab) =>
         {
             ObjectPool.CreatePool(prefab, 15);
         });
 
         // 金币计数
-        Singleton<AssetMgr>.Instance.LoadUI("HudScoreText", (prefab) =>
+        Singleton<AssetMgr>.Instance.LoadUI("HUDScoreText", (prefab) =>
         {
             ObjectPool.CreatePool(prefab, 10);
         });

@@ -1,7 +1,5 @@
 public class GameState_Login : GameState
 {
-    public GameState_Login() { }
-
     public override string Name()
     { return GameStateDef.Login; }
     public override bool IsState(string name)

@@ -118,8 +118,8 @@ public class UIDragDropContainer : MonoBehaviour
     public Transform reparentTarget;
 }
 
-// Pressed and dragged through UICamera's messages: it follows the drag and, on release, moves under the container it was dropped on
-public class UIDragDropItem : MonoBehaviour
+// Pressed and dragged through UICamera's messages: it follows the drag and, on release, is dropped where the subclass says
+public abstract class UIDragDropItem : MonoBehaviour
 {
     public bool cloneOnDrag, interactable = true;
 
@@ -135,7 +135,7 @@ public class UIDragDropItem : MonoBehaviour
     protected UICamera.MouseOrTouch mTouch;
     protected bool mPressed, mDragging;
 
-    protected virtual void Start()
+    protected void Start()
     {
         mTrans = transform;
         mCollider = GetComponent<Collider>();
@@ -144,26 +144,26 @@ public class UIDragDropItem : MonoBehaviour
         mDragScrollView = GetComponent<UIDragScrollView>();
     }
 
-    protected virtual void OnPress(bool isPressed)
+    void OnPress(bool isPressed)
     {
         mPressed = isPressed;
         if (isPressed)
             mTouch = UICamera.currentTouch;
     }
 
-    protected virtual void OnDragStart()
+    void OnDragStart()
     {
         if (mPressed)
             StartDragging();
     }
 
-    protected virtual void OnDrag(Vector2 delta)
+    void OnDrag(Vector2 delta)
     {
         if (mDragging)
             mTrans.localPosition += (Vector3)delta;
     }
 
-    protected virtual void OnDragEnd()
+    void OnDragEnd()
     {
         if (!mDragging)
             return;
@@ -171,15 +171,9 @@ public class UIDragDropItem : MonoBehaviour
         OnDragDropRelease(UICamera.hoveredObject);
     }
 
-    public virtual void StartDragging()
-    {
-        if (!interactable || mDragging)
-            return;
-        mDragging = true;
-        OnDragDropStart();
-    }
+    public abstract void StartDragging();
 
-    protected virtual void OnClone(GameObject original) { }
+    protected void OnClone(GameObject original) { }
 
     // Lets go of its collider while it is carried, so that the drop finds what lies beneath
     protected virtual void OnDragDropStart()
@@ -196,25 +190,9 @@ public class UIDragDropItem : MonoBehaviour
         mTable = NGUITools.FindInParents<UITable>(mParent);
     }
 
-    protected virtual void OnDragDropRelease(GameObject surface)
-    {
-        if (mButton != null)
-            mButton.isEnabled = true;
-        else if (mCollider != null)
-            mCollider.enabled = true;
-        UIDragDropContainer container = surface ? NGUITools.FindInParents<UIDragDropContainer>(surface) : null;
-        mTrans.parent = container == null ? mParent : container.reparentTarget != null ? container.reparentTarget : container.transform;
-        mParent = mTrans.parent;
-        if (mDragScrollView != null)
-            Invoke("EnableDragScrollView", 0.001f);
-        if (mGrid != null)
-            mGrid.repositionNow = true;
-        if (mTable != null)
-            mTable.repositionNow = true;
-        OnDragDropEnd();
-    }
+    protected abstract void OnDragDropRelease(GameObject surface);
 
-    protected virtual void OnDragDropEnd() { draggedItems.Remove(this); }
+    protected abstract void OnDragDropEnd();
 
     void EnableDragScrollView() { mDragScrollView.enabled = true; }
 }

@@ -4,22 +4,18 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
-
-    public Style style;
     public float delay, duration = 1f;
-    public bool ignoreTimeScale = true;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
-    float m_factor, m_wait, m_dir = 1f;
+    float m_factor, m_wait;
     bool m_started;
 
     protected abstract void Sample(float factor);
 
-    // Waits out the delay, then moves the factor by frame time over the duration; a Once tween stops at its end and calls onFinished
-    protected virtual void Update()
+    // Waits out the delay, then moves the factor by real frame time over the duration; at its end it stops and calls onFinished
+    void Update()
     {
-        float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+        float dt = Time.unscaledDeltaTime;
         if (!m_started)
         {
             m_started = true;
@@ -30,37 +26,22 @@ public abstract class UITweener : MonoBehaviour
             m_wait -= dt;
             return;
         }
-        m_factor += (duration > 0f ? dt / duration : 1f) * m_dir;
-        bool done = false;
-        if (style == Style.Loop)
-            m_factor -= Mathf.Floor(m_factor);
-        else if (style == Style.PingPong && (m_factor > 1f || m_factor < 0f))
-        {
-            m_factor = m_factor > 1f ? 2f - m_factor : -m_factor;
-            m_dir = -m_dir;
-        }
-        else if (style == Style.Once)
-            done = m_factor >= 1f || m_factor <= 0f;
-        m_factor = Mathf.Clamp01(m_factor);
+        m_factor = Mathf.Clamp01(m_factor + (duration > 0f ? dt / duration : 1f));
         Sample(m_factor);
-        if (done)
+        if (m_factor >= 1f)
         {
             enabled = false;
             EventDelegate.Execute(onFinished);
         }
     }
 
-    public void PlayForward()
-    {
-        m_dir = 1f;
-        enabled = true;
-    }
+    public void PlayForward() { enabled = true; }
 
     public void ResetToBeginning()
     {
         m_started = false;
-        m_factor = m_dir < 0f ? 1f : 0f;
-        Sample(m_factor);
+        m_factor = 0f;
+        Sample(0f);
     }
 
     public void SetOnFinished(EventDelegate.Callback call) { EventDelegate.Set(onFinished, call); }

@@ -43,7 +43,7 @@ public class UILabel : UIWidget
 
 public class UIBasicSprite : UIWidget
 {
-    public enum Flip { Nothing, Horizontally, Vertically, Both }
+    public enum Flip { Nothing, Horizontally }
 
     public Flip flip;
     float m_fill = 1f;
@@ -53,21 +53,15 @@ public class UIBasicSprite : UIWidget
 
 public class UISpriteData
 {
-    public string name;
-    public int paddingLeft, paddingRight, paddingTop, paddingBottom;
+    public int paddingLeft, paddingRight;
 }
 
 public class UISprite : UIBasicSprite
 {
     public string spriteName;
-    UISpriteData m_data = new UISpriteData();
 
-    // Art is a blank placeholder: the sprite has its name and no padding
-    public UISpriteData GetAtlasSprite()
-    {
-        m_data.name = spriteName;
-        return m_data;
-    }
+    // Art is a blank placeholder: the sprite has no padding
+    public UISpriteData GetAtlasSprite() => new UISpriteData();
 }
 
 public class UITexture : UIBasicSprite

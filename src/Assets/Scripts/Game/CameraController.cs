@@ -10,14 +10,15 @@ public class CameraController : MonoBehaviour
         public Quaternion rotation;
     }
 
+    const float FollowSpeed = 8f;
+
     public static CameraController Instance;
 
     public Transform target;
     public float shake;
     public bool isImmediate;
-    public float followSpeed = 8f;
+    public TargetTransform targetTransform;
 
-    TargetTransform m_targetTransform;
     Camera m_camera;
     bool m_paused;
     string m_stateName;
@@ -31,12 +32,6 @@ public class CameraController : MonoBehaviour
     Vector3 m_curPos;
     Vector3 m_curLookat;
     float m_curFov = 60f;
-
-    public TargetTransform targetTransform
-    {
-        get { return m_targetTransform; }
-        set { m_targetTransform = value; }
-    }
 
     void Awake()
     {
@@ -106,7 +101,7 @@ public class CameraController : MonoBehaviour
         if (target != null)
         {
             Vector3 p = target.position;
-            Vector3 c = m_targetTransform.position;
+            Vector3 c = targetTransform.position;
             if (isImmediate)
             {
                 c = p;
@@ -114,11 +109,11 @@ public class CameraController : MonoBehaviour
             }
             else
             {
-                float k = 1f - Mathf.Exp(-followSpeed * dt);
+                float k = 1f - Mathf.Exp(-FollowSpeed * dt);
                 c = new Vector3(Mathf.Lerp(c.x, p.x, k), Mathf.Lerp(c.y, p.y, k), p.z);
             }
-            m_targetTransform.position = c;
-            m_targetTransform.rotation = target.rotation;
+            targetTransform.position = c;
+            targetTransform.rotation = target.rotation;
         }
 
         m_time += dt;
@@ -128,7 +123,7 @@ public class CameraController : MonoBehaviour
         m_curLookat = Vector3.Lerp(m_fromLookat, Eval(m_state.lookat_v3s, (m_state.motion & 2) != 0, t), m_blend);
         m_curFov = Mathf.Lerp(m_fromFov, m_state.fov, m_blend);
 
-        Vector3 center = m_targetTransform.position;
+        Vector3 center = targetTransform.position;
         Vector3 offset = shake > 0f ? new Vector3(Random.Range(-shake, shake), Random.Range(-shake, shake), 0f) : Vector3.zero;
         transform.position = center + m_curPos + offset;
         transform.LookAt(center + m_curLookat);

@@ -53,7 +53,7 @@ public class RankWindow : SingletonWindow<RankWindow>
 
         for (int i = 0; i < m_items.Count; i++)
         {
-            Object.Destroy(m_items[i]);
+            Destroy(m_items[i]);
         }
         m_items.Clear();
         List<RankInfo> datas = GameData.GetRankDatas();

@@ -155,7 +155,7 @@ public class BornWindow : SingletonWindow<BornWindow>
     {
         base.OnStart();
         Mask = Find("AnchorCenter/Panel2/mask"); 
-        bg = Find("AnchorB/Panel"); 
+        bg = Find("AnchorB/Panel/"); 
         share = Find("share");
         lb_tips = Find<UILabel>("share/AnchorBR/lb_tips"); 
 

@@ -1,6 +1,4 @@
-/// <summary>
-/// 配置文件：通关奖励选取的角色，同类型按权重抽取
-/// </summary>
+// 配置文件：通关奖励选取的角色，同类型按权重抽取
 public class ConfigResultBoxData : ConfigBase
 {
     public int id;

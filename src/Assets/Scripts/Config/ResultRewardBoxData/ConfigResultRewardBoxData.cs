@@ -1,6 +1,4 @@
-/// <summary>
-/// 配置文件：通关奖励，角色对应的奖励物品，数量随关卡章节（title）变化
-/// </summary>
+// 配置文件：通关奖励，角色对应的奖励物品，数量随关卡章节（title）变化
 public class ConfigResultRewardBoxData : ConfigBase
 {
     public int id;

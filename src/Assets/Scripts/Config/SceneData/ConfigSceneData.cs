@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// 配置文件：场景参数
-/// </summary>
+// 配置文件：场景参数
 public class ConfigSceneData : ConfigBase
 {
     public struct Fields

@@ -1,6 +1,4 @@
-/// <summary>
-/// 配置文件：英雄技能，id = 技能类型*100 + 技能等级
-/// </summary>
+// 配置文件：英雄技能，id = 技能类型*100 + 技能等级
 public class ConfigSkillData : ConfigBase
 {
     public int id;

@@ -1,6 +1,4 @@
-/// <summary>
-/// 配置文件：道具强化，每个道具每级一行（lv 从 0 开始）
-/// </summary>
+// 配置文件：道具强化，每个道具每级一行（lv 从 0 开始）
 public class ConfigStrengthenData : ConfigBase
 {
     public int id;

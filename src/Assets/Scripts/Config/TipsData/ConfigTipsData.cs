@@ -1,6 +1,4 @@
-/// <summary>
-/// 配置文件：提示框文字
-/// </summary>
+// 配置文件：提示框文字
 public class ConfigTipsData : ConfigBase
 {
     public int id;

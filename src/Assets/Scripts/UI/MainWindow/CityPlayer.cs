@@ -43,7 +43,7 @@ public class CityPlayer : MonoBehaviour
         m_animator.Play(Skill, 0, 0f);
         if (sound)
         {
-            AudioManager.PlayAudio(ConfigPlayerDataMgr.Get(playerId).GetRandomAudioId());
+            AudioManager.PlayHeroChange(playerId);
         }
     }
 }

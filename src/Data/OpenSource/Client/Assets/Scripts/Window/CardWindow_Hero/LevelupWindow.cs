@@ -10,10 +10,6 @@ public class LevelupWindow : SingletonWindow<LevelupWindow>
     private UILabel lb_atk;
     private UILabel lb_def;
 
-    private int m_heroId;
-    private int m_fromLv;
-    private int m_toLv;
-
     public LevelupWindow() : base(WindowDef.LayerType.Panel5) {}
 
     public override string Bundle { get { return "LevelupWindow"; } }
@@ -32,28 +28,17 @@ public class LevelupWindow : SingletonWindow<LevelupWindow>
 
     public void ShowLevelUp(int heroId, int fromLv, int toLv)
     {
-        m_heroId = heroId;
-        m_fromLv = fromLv;
-        m_toLv = toLv;
         Open();
-    }
-
-    protected override void OnActive(bool active)
-    {
-        base.OnActive(active);
-        if (active)
-        {
-            AudioManager.PlayWindowOpenSnd();
-            ConfigPlayerData data = ConfigPlayerDataMgr.Get(m_heroId);
-            ConfigPlayerLvData from = ConfigPlayerLvDataMgr.GetData(m_heroId, m_fromLv);
-            ConfigPlayerLvData to = ConfigPlayerLvDataMgr.GetData(m_heroId, m_toLv);
-            m_icon.spriteName = data.icon;
-            lb_name.text = data.name;
-            lb_lv.text = string.Format("等级 {0} → {1}", m_fromLv, m_toLv);
-            lb_hp.text = string.Format("生命 {0} → {1}", from.hp, to.hp);
-            lb_atk.text = string.Format("攻击 {0} → {1}", from.attack, to.attack);
-            lb_def.text = string.Format("防御 {0} → {1}", from.defense, to.defense);
-        }
+        AudioManager.PlayWindowOpenSnd();
+        ConfigPlayerData data = ConfigPlayerDataMgr.Get(heroId);
+        ConfigPlayerLvData from = ConfigPlayerLvDataMgr.GetData(heroId, fromLv);
+        ConfigPlayerLvData to = ConfigPlayerLvDataMgr.GetData(heroId, toLv);
+        m_icon.spriteName = data.icon;
+        lb_name.text = data.name;
+        lb_lv.text = string.Format("等级 {0} → {1}", fromLv, toLv);
+        lb_hp.text = string.Format("生命 {0} → {1}", from.hp, to.hp);
+        lb_atk.text = string.Format("攻击 {0} → {1}", from.attack, to.attack);
+        lb_def.text = string.Format("防御 {0} → {1}", from.defense, to.defense);
     }
 
     void OnClickClose(GameObject go)

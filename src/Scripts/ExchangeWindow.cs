@@ -42,13 +42,13 @@ public class ExchangeWindow : SingletonWindow<ExchangeWindow>
 
     private void onModifyExchangeNum(UnityEngine.GameObject go)
     {
-        if (Utils.IsNullOrWhiteSpace(_input.label.text))
+        if (Utils.IsNullOrWhiteSpace(_input.value))
         {
             return;
         }
         AudioManager.PlayBtnClickSnd();
         Logger.Debug("_input.label.text = " + _input.label.text);
-        PluginRequest.Instance.SumbitExchangeCode(_input.label.text, UnityEngine.SystemInfo.deviceUniqueIdentifier);
+        PluginRequest.Instance.SumbitExchangeCode(_input.value, UnityEngine.SystemInfo.deviceUniqueIdentifier);
 
         BusyWindow.Instance.Open();
     }

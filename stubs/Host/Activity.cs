@@ -21,6 +21,9 @@ public static class Activity
             case "Login":
                 EngineHost.SendMessage("PluginResponse", "LoginSuc", "");
                 break;
+            case "ExitGame":
+                EngineHost.SendMessage("PluginResponse", "ExitGame", "");
+                break;
             case "Purchase":
                 EngineHost.SendMessage("PluginResponse", PayNextPurchase ? "PurchaseSuc" : "PurchaseFail", PayNextPurchase ? text : "unpaid");
                 PayNextPurchase = false;

@@ -31,7 +31,7 @@ public static class Program
         {
             EngineHost.LoadScene("start");
             string line;
-            while ((line = input.ReadLine()) != null && line.Trim() != "quit")
+            while (!EngineHost.HasQuit && (line = input.ReadLine()) != null && line.Trim() != "quit")
             {
                 try
                 {
@@ -114,7 +114,7 @@ public static class Program
 
     static void Steps(int frames)
     {
-        for (int i = 0; i < frames; i++)
+        for (int i = 0; i < frames && !EngineHost.HasQuit; i++)
         {
             EngineHost.Step();
             // the device's real time: a request sent in this frame has its reply before the next frame (bounded)

@@ -10,8 +10,8 @@ namespace UnityEngine
 
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadSceneAsync(name); }
 
-        // as on a device, the saved preferences are written on the way out
-        public static void Quit() { PlayerPrefs.Save(); }
+        // as on a device, the saved preferences are written on the way out and the player ends (the host stops)
+        public static void Quit() { PlayerPrefs.Save(); EngineHost.HasQuit = true; }
     }
 
     // the device has no motor: a vibration is felt by no one

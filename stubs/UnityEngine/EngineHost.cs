@@ -13,6 +13,7 @@ namespace UnityEngine
 
         public static string ResourcesDir = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string ScenesDir = Path.Combine(AppContext.BaseDirectory, "Scenes");
+        public static bool HasQuit;
         public static string DataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR") is string d && d != "" ? d : Path.Combine(Directory.GetCurrentDirectory(), "save");
 
         internal static readonly List<GameObject> s_objects = new List<GameObject>();

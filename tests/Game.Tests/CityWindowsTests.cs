@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -51,9 +52,20 @@ public class CityWindowsTests
     [Fact]
     public void ExchangeCodeGoesToTheSdkWithTheDeviceId()
     {
-        var output = GameRun.Run("wait 5\n" + Menu + "BTN-Exchange\ninput ExchangeWindow/AnchorCenter/Input VIP888\nclick ExchangeWindow/AnchorCenter/BtnOk\n",
+        // an untouched field and an emptied one send nothing
+        const string Field = "input ExchangeWindow/AnchorCenter/Input", Ok = "click ExchangeWindow/AnchorCenter/BtnOk\n";
+        var output = GameRun.Run("wait 5\n" + Menu + "BTN-Exchange\n" + Ok + Field + " ABC\n" + Field + "\n" + Ok + Field + " VIP888\n" + Ok,
             GameRun.CitySave(100, 10, 20), ("device_id", "dev42")).Output;
         Assert.Contains("sdk: SumbitExchangeCode(VIP888#dev42)", output);
+        Assert.Single(output.Split("SumbitExchangeCode").Skip(1));
+    }
+
+    [Fact]
+    public void QuitAsksTheSdkAndEndsThePlayer()
+    {
+        var output = GameRun.Run("wait 5\n" + Menu + "BTN-Quit\nshow\n", GameRun.CitySave(100, 10, 20)).Output;
+        Assert.Contains("sdk: ExitGame()", output);
+        Assert.DoesNotContain(" shown", output);
     }
 
     [Fact]
@@ -76,12 +88,18 @@ public class CityWindowsTests
     [Fact]
     public void TaskRefreshPaysTheTablePriceAndTipsTheShortfall()
     {
-        // the clock's sync on entry pops the sign-in window, here its tip (no level passed yet): closed first
-        var s = GameRun.Run("wait 5\nclick MessageBox/btn_sure2\nclick MainWindow/AnchorB/btns/BTN-Task\nshow\nclick TaskWindow/AnchorCenter/Bg/RefleshBtn\nshow\nclick MessageBox/btn_sure\nshow\n"
-            + "click TaskWindow/AnchorCenter/Bg/RefleshBtn\nclick MessageBox/btn_sure\nshow\nclick MessageBox/btn_sure2\nshow\n",
+        // the clock's sync on entry pops the sign-in window, here its tip (no level passed yet): the refresh box replaces it, and cancelling spends nothing
+        const string Refresh = "click TaskWindow/AnchorCenter/Bg/RefleshBtn\n";
+        var s = GameRun.Run("wait 5\nclick MainWindow/AnchorB/btns/BTN-Task\nshow\n" + Refresh + "show\nclick MessageBox/btn_cancel\n" + Refresh + "click MessageBox/btn_sure\nshow\n"
+            + Refresh + "click MessageBox/btn_sure\nshow\nclick MessageBox/btn_sure2\nshow\n",
             GameRun.CitySave(100, 25, 20, Tasks((1, 30, 30, 1), (2, 5, 5, 0), (3, 12, 50, 0)))).Shows;
+        Assert.Contains("MessageBox/lab_text label=\"通关桃园结义后开启每日签到\"", s[0]);
         Assert.Contains("TaskWindow/AnchorCenter/ItemList/3/Slider/num label=\"12/50\"", s[0]);
         Assert.Contains("MessageBox/lab_text label=\"是否花费钻石x20刷新未完成的任务？\"", s[1]);
+        Assert.Contains("MessageBox/btn_sure/Label label=\"确定\"", s[1]);
+        Assert.Contains("MessageBox/btn_cancel/Label label=\"取消\"", s[1]);
+        Assert.DoesNotContain("MessageBox/btn_sure2", s[1]);
+        Assert.Contains("MainFrameTopWindow/AnchorT/Diamond/Num label=\"25\"", s[1]);
         Assert.Contains("TipsWindow/AnchorCenter/lb_tip label=\"任务刷新成功\"", s[2]);
         Assert.Contains("TaskWindow/AnchorCenter/ItemList/3/Slider/num label=\"0/", s[2]);
         Assert.Contains("TaskWindow/AnchorCenter/ItemList/2/Slider/num label=\"5/5\"", s[2]);

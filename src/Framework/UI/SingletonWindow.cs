@@ -6,6 +6,7 @@ public abstract class WindowBase
 {
     private WindowDef.LayerType m_layer;
     private bool m_opened;
+    private bool m_activating;
     public GameObject m_wnd;
 
     protected WindowBase(WindowDef.LayerType layer)
@@ -36,6 +37,11 @@ public abstract class WindowBase
     {
         if (IsOpened)
         {
+            // 已打开时按新内容重新显示（如消息框上再开一个消息框）；显示过程中再次打开不重复
+            if (!m_activating)
+            {
+                Activate();
+            }
             return;
         }
         if (!Load())
@@ -44,7 +50,20 @@ public abstract class WindowBase
         }
         m_opened = true;
         m_wnd.SetActive(true);
-        OnActive(true);
+        Activate();
+    }
+
+    void Activate()
+    {
+        m_activating = true;
+        try
+        {
+            OnActive(true);
+        }
+        finally
+        {
+            m_activating = false;
+        }
     }
 
     // 界面未加载时先加载

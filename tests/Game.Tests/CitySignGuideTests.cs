@@ -53,6 +53,14 @@ public class CitySignGuideTests
     }
 
     [Fact]
+    public void AnOwnedHeroFromSignInTurnsIntoGold()
+    {
+        var (s, _) = Run(Icon + "2\nwait 1\nshow\n", Passed1, SignedYesterday(1), ("Player_PlayerDatasFlag", "[{\"id\":11006,\"level\":1},{\"id\":11005,\"level\":1}]"));
+        Assert.Contains("RewardWindow/AnchorC/Center/Panel/Tip label=\"已拥有张飞，转换为以下奖励\"", s[0]);
+        Assert.Contains("MainFrameTopWindow/AnchorT/Gold/Num label=\"5321\"", s[0]);
+    }
+
+    [Fact]
     public void CityGuideStepPointsAtTheMapAndSavesTheNextStep()
     {
         var (s, save) = Run("show\nclick GuideWindow/Center/Cursor\nwait 1\nshow\n", Passed1, ("Player_GuideDataFlag", "{\"m_guide_id\":1086}"));

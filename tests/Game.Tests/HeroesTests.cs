@@ -48,7 +48,7 @@ public class HeroesTests
     public void HeroSetBuysAHeroWithItsTableCurrencyAndTheNewHeroIsShown()
     {
         var s = Run("click MainWindow/AnchorTL/btns/BTN-heroset\nwait 1\nshow\nclick " + Set + "[3]/btn_buy\nclick MessageBox/btn_sure\nwait 2\nshow\n"
-            + "click BornWindow/AnchorTR/btn_close\nwait 1\n", "{\"id\":1,\"num\":500}");
+            + "click BornWindow/AnchorB/Panel/btn_shareQQ\nwait 1\nclick RewardWindow/AnchorC/Center/Panel/BtnOk\nclick BornWindow/AnchorTR/btn_close\nwait 1\n", "{\"id\":1,\"num\":500}");
         Assert.Contains(Set + "/bg/type label=\"火系英雄\"", s[0]);
         Assert.Contains(Set + "/btn_buy/num label=\"300\"", s[0]);
         Assert.Contains(Set + "/btn_buy/ico sprite=ico_diamond", s[0]);
@@ -56,6 +56,9 @@ public class HeroesTests
         Assert.Contains("BornWindow/AnchorTR/btn_close", s[1]);
         Assert.Contains("MainWindow/AnchorC/player/Roles/3 label=\"赵云 等级1\"", s[2]);
         Assert.Contains(Top + "Diamond/Num label=\"200\"", s[2]);
+        // the share sends a new-hero text and gives its gold
+        Assert.Matches("sdk: OnQQShare\\(三国快跑#[^#暂]+#https", s[2]);
+        Assert.Contains(Top + "Gold/Num label=\"500\"", s[2]);
     }
 
     [Fact]
@@ -101,7 +104,8 @@ public class HeroesTests
     [Fact]
     public void CounsellorsAreBoughtWithGoldOrFragmentsAndLevelled()
     {
-        var s = Run("click MainWindow/AnchorC/player/BTN-Junshi\nshow\nclick " + Cou + "BuyBtn\nclick MessageBox/btn_sure\nclick " + Cou + "tip/bg/AnchorTR/btn_close\n"
+        var s = Run("click MainWindow/AnchorC/player/BTN-Junshi\nshow\nclick " + Cou + "BuyBtn\nclick MessageBox/btn_sure\nclick " + Cou + "tip/bg/grid/btn_shareWX\nwait 1\n"
+            + "click RewardWindow/AnchorC/Center/Panel/BtnOk\nclick " + Cou + "tip/bg/AnchorTR/btn_close\n"
             + "click " + Cou + "counsellor/1/btn/302/scale/icon\nshow\nclick " + Cou + "BuyBtn\nclick MessageBox/btn_sure\nclick " + Cou + "tip/bg/AnchorTR/btn_close\n"
             + "click " + Cou + "counsellor/1/btn/301/scale/icon\nclick " + Cou + "BuyBtn\nclick MessageBox/btn_sure\n",
             "{\"id\":2,\"num\":16000},{\"id\":1,\"num\":500},{\"id\":22,\"num\":4}");
@@ -110,12 +114,23 @@ public class HeroesTests
         Assert.Contains(Cou + "BuyBtn/icon sprite=ico_gold", s[0]);
         Assert.Contains(Cou + "BuyBtn/Label label=\"碎片召唤\"", s[1]);
         Assert.Contains(Cou + "BuyBtn/Detail label=\"4/10\"", s[1]);
-        Assert.Contains(Top + "Gold/Num label=\"11000\"", s[1]);
+        Assert.Matches("sdk: OnWechatShare\\(三国快跑#[^#]+#https", s[1]);
+        Assert.Contains(Top + "Gold/Num label=\"11500\"", s[1]);
+        Assert.Contains("CounsellorWindow/AnchorTL/panel/BTN-Back", s[1]);
         Assert.Contains(Cou + "SkillDesc label=\"关羽阵营属性提升20%\"", s[2]);
         Assert.Contains(Cou + "Levelmax", s[2]);
         Assert.DoesNotContain(Cou + "counsellor/1/btn/302/scale/lock", s[2]);
-        Assert.Contains(Top + "Gold/Num label=\"1000\"", s[2]);
+        Assert.Contains(Top + "Gold/Num label=\"1500\"", s[2]);
         Assert.Contains(Top + "Diamond/Num label=\"440\"", s[2]);
+    }
+
+    [Fact]
+    public void CounsellorShortOfDiamondsOffersTheDiamondShop()
+    {
+        var s = Run("click MainWindow/AnchorC/player/BTN-Junshi\nclick " + Cou + "counsellor/1/btn/303/scale/icon\nclick " + Cou + "BuyBtn\nclick MessageBox/btn_sure\nshow\n"
+            + "click MessageBox/btn_sure\nwait 1\n", "{\"id\":1,\"num\":77}", ("Player_CounsellorDatasFlag", "[{\"counsellor_id\":301,\"level\":1},{\"counsellor_id\":302,\"level\":1}]"));
+        Assert.Contains("MessageBox/lab_text label=\"钻石不足，是否前往商店购买？\"", s[0]);
+        Assert.Contains("ShopWindow/AnchorT/BG/title label=\"钻石商店\"", s[1]);
     }
 
     [Fact]

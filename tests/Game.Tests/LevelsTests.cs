@@ -31,6 +31,7 @@ public class LevelsTests
         Assert.Contains(Dun + "1002/001 sprite=btn-dunzi003", s[0]);
         Assert.Contains("not clickable " + Dun + "1001/004", s[1]);
         Assert.Contains(Detail + "Bg/levelname label=\"虎牢关\"", s[1]);
+        Assert.Contains(Detail + "Bg/tili label=\"消耗仙桃x5\"", s[1]);
         Assert.Contains(Detail + "goals/1/dosth label=\"飞行700米\"", s[1]);
         Assert.Contains(Detail + "goals/3/dosth label=\"击杀8只怪物\"", s[1]);
         Assert.Contains("sdk: ConsumeItem(3#仙桃#5#关卡消耗)", s[2]);
@@ -46,6 +47,12 @@ public class LevelsTests
         Assert.Contains("MessageBox/lab_text label=\"仙桃不足，观看视频可免费获得仙桃，\\n是否前往？\"", s[0]);
         Assert.Contains(Detail + "Bg/BTN-Play", s[0]);
         Assert.DoesNotContain("sdk: BeginLevel", s[0]);
+        // the day's stamina ads used up: the stamina shop is offered instead
+        (s, _) = GameRun.Run(Play(1001003) + "show\nclick MessageBox/btn_sure\nwait 1\nshow\n", GameRun.CitySave(4321, 77, 2, ("Player_DungeonDataFlag", "{\"m_cur\":1001002}"),
+            ("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001002,\"dung_st1\":1}]"), ("Player_MainDataFlag", "{\"_tiliTimes\":3,\"_tiliTime\":" + DateTimeOffset.UtcNow.ToUnixTimeSeconds() + "}")));
+        Assert.Contains("MessageBox/lab_text label=\"仙桃不足，是否购买仙桃？\"", s[0]);
+        Assert.Contains("ShopWindow/AnchorT/BG/title label=\"仙桃商店\"", s[1]);
+        Assert.DoesNotContain("sdk: BeginLevel", s[1]);
     }
 
     [Fact]

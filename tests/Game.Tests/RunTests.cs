@@ -90,14 +90,17 @@ public class RunTests
     public void ResultGivesTheGoldKeepsTheBestScoreDoublesByAdAndSendsTheRank()
     {
         var s = Run(Go + "wait 30\nshow\nclick " + Revive + "btn_exit\nwait 6\nshow\nclick " + Result + "BTN_DoubleGold\nclick RewardWindow/AnchorC/Center/Panel/BtnOk\n"
+            + "click KupaoResultWindow/AnchorTop/Panel/btn_shareWX\nwait 1\nclick RewardWindow/AnchorC/Center/Panel/BtnOk\n"
             + "click " + Result + "BTN_Restart\nwait 1\nshow\nclick RankWindow/AnchorCenter/btn_close\nclick " + Result + "BTN_Back\nwait 3\n"
             + "click MainWindow/AnchorB/btns/BTN-WuJingStart\nwait 1\n");
         int score = Num(s[0], Hud + "TopRight/lab_score"), gold = Num(s[1], Result + "ResultPanel/LB_GoldNum");
         Assert.Equal(score, Num(s[1], Result + "ResultPanel/LB_Score"));
         Assert.Equal(200 * score / (score + 5000) + Num(s[0], Hud + "TopLeft/GoldBg/lab_gold"), gold);
         Assert.Contains(Result + "ResultPanel/BestScore", s[1]);
+        Assert.Contains("KupaoResultWindow/AnchorTop/Panel/lb_share label=\"分享可领取奖励\"", s[1]);
+        Assert.Matches("sdk: OnWechatShare\\(三国快跑#[^#]+#https", s[2]);
         Assert.Contains("RankWindow/AnchorCenter/Self/lb_score label=\"" + score + "\"", s[2]);
-        Assert.Contains(Gold + "\"" + (4321 + 2 * gold) + "\"", s[3]);
+        Assert.Contains(Gold + "\"" + (4321 + 2 * gold + 500) + "\"", s[3]);
         Assert.Contains("KupaoShopWindow/AnchorCenter/Bg/Top/score label=\"" + score + "\"", s[3]);
     }
 }

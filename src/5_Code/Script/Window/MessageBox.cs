@@ -376,6 +376,7 @@ public class MessageBox : SingletonWindow<MessageBox>
     public static void Open(string title, string message, Mode mode = Mode.OkCancel, System.Action<System.Array> handleOk = null,
         System.Array okArgs = null, Utils.VoidHandle handleCancel = null)
     {
+        Instance.type = 0;
         message = message.Replace('^', '\n');
         Instance.m_title = title;
         Instance.m_text = message;
@@ -409,6 +410,7 @@ public class MessageBox : SingletonWindow<MessageBox>
     public static void Open(string title, string message, string lb_sure = null, string lb_cancel = null, string lb_close = null,
         Mode mode = Mode.OkCancelMiddle, System.Action<System.Array> handleOk = null, System.Array okArgs = null, Utils.VoidHandle handleCancel = null, Utils.VoidHandle handleClose = null)
     {
+        Instance.type = 0;
         message = message.Replace('^', '\n');
         Instance.m_title = title;
         Instance.m_text = message;

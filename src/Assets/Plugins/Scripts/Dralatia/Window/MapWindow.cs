@@ -238,7 +238,7 @@ public class MapWindow : SingletonWindow<MapWindow>
         }
         MapScroll.GetComponent<UIScrollView>().enabled = true;
 
-        if (openWithDetail && curDungeonId != 0)
+        if (openWithDetail && curDungeonId != 0 && max == GameData.dungeonData.cur)
         {
             thePlayPassDungeon = dungeon.transform.Find((curDungeonId / 1000) + "").Find((curDungeonId % 1000).ToString("000")).gameObject;
         }

@@ -293,7 +293,7 @@ public class PurchaseAdItem : MonoBehaviour
                 GetComponent<BoxCollider>().enabled = true;
             }
             return;
-        }else if(m_cpd.id == 40060310 || m_cpd.id == 40060311 || m_cpd.id == 30060312)
+        }else if(m_cpd.id == 40060310 || m_cpd.id == 40060311 || m_cpd.id == 40060312)
         {
             bool HasPlayer = true;
             List<ConfigPurchaseData.GiftData> gift = m_cpd.GetGiftItems();
@@ -322,7 +322,7 @@ public class PurchaseAdItem : MonoBehaviour
 	void RefreshBtnLabel()
 	{
         //如果是广告视频箱子显示“免费开启”
-        if (GameData.globalData.CanAdForBoxFree())
+        if ((m_cpd.id == 40070800 || m_cpd.id == 40060800) && GameData.globalData.CanAdForBoxFree())
         {
             lb_price.text = "免费开启";
             sp.SetActive(false);

@@ -25,9 +25,9 @@ public class ConfigCameraData : ConfigBase
     {
         Vector3 v;
         string[] tmp = str.Split(',');
-        v.x = float.Parse(tmp[0]);
-        v.y = float.Parse(tmp[1]);
-        v.z = float.Parse(tmp[2]);
+        v.x = float.Parse(tmp[0], System.Globalization.CultureInfo.InvariantCulture);
+        v.y = float.Parse(tmp[1], System.Globalization.CultureInfo.InvariantCulture);
+        v.z = float.Parse(tmp[2], System.Globalization.CultureInfo.InvariantCulture);
         return v;
     }
 

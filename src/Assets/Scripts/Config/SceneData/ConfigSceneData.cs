@@ -23,7 +23,7 @@ public class ConfigSceneData : ConfigBase
         for (int i = 0; i < tmp.Length; i++)
         {
             string[] v = tmp[i].Split(',');
-            fields.curved_parms_v4s[i] = new Vector4(float.Parse(v[0]), float.Parse(v[1]), float.Parse(v[2]), float.Parse(v[3]));
+            fields.curved_parms_v4s[i] = new Vector4(float.Parse(v[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(v[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(v[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(v[3], System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 }

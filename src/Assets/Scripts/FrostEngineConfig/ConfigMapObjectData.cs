@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using UnityEngine;
 using static Item;
 using static ObstacleAi;
@@ -141,13 +142,14 @@ public class ConfigMapObjectData : ConfigBase
     {
         // 存在则从确定实例中取出来赋值
         ConfigMapObjectData inst = null;
-        if (fields_caches.TryGetValue(fieldName, out inst))
+        string key = handle.Method.Name + "\t" + fieldName;
+        if (fields_caches.TryGetValue(key, out inst))
         {
             handle(ref inst.fields);
             return true;
         }
         // 不存在则将字段存入
-        fields_caches.Add(fieldName, this);
+        fields_caches.Add(key, this);
         return false;
     }
 
@@ -187,18 +189,18 @@ public class ConfigMapObjectData : ConfigBase
         if (!string.IsNullOrEmpty(arr[0]))
         {
             string[] pos = arr[0].Split(new char[] { ',' });
-            fields.trans_pos.x = float.Parse(pos[0]);
-            fields.trans_pos.y = float.Parse(pos[1]);
-            fields.trans_pos.z = float.Parse(pos[2]);
+            fields.trans_pos.x = float.Parse(pos[0], CultureInfo.InvariantCulture);
+            fields.trans_pos.y = float.Parse(pos[1], CultureInfo.InvariantCulture);
+            fields.trans_pos.z = float.Parse(pos[2], CultureInfo.InvariantCulture);
         }
 
         if (!string.IsNullOrEmpty(arr[1]))
         {
             string[] rot = arr[1].Split(new char[] { ',' });
             Vector3 delta = Vector3.zero;
-            delta.x = float.Parse(rot[0]);
-            delta.y = float.Parse(rot[1]);
-            delta.z = float.Parse(rot[2]);
+            delta.x = float.Parse(rot[0], CultureInfo.InvariantCulture);
+            delta.y = float.Parse(rot[1], CultureInfo.InvariantCulture);
+            delta.z = float.Parse(rot[2], CultureInfo.InvariantCulture);
             fields.trans_rotation = delta;
             fields.trans_rot = Quaternion.Euler(delta);
         }
@@ -206,9 +208,9 @@ public class ConfigMapObjectData : ConfigBase
         if (!string.IsNullOrEmpty(arr[2]))
         {
             string[] scale = arr[2].Split(new char[] { ',' });
-            fields.trans_scale.x = float.Parse(scale[0]);
-            fields.trans_scale.y = float.Parse(scale[1]);
-            fields.trans_scale.z = float.Parse(scale[2]);
+            fields.trans_scale.x = float.Parse(scale[0], CultureInfo.InvariantCulture);
+            fields.trans_scale.y = float.Parse(scale[1], CultureInfo.InvariantCulture);
+            fields.trans_scale.z = float.Parse(scale[2], CultureInfo.InvariantCulture);
         }
     }
 
@@ -231,17 +233,17 @@ public class ConfigMapObjectData : ConfigBase
         if (!string.IsNullOrEmpty(arr[0]))
         {
             string[] center = arr[0].Split(new char[] { ',' });
-            fields.box_collider_center.x = float.Parse(center[0]);
-            fields.box_collider_center.y = float.Parse(center[1]);
-            fields.box_collider_center.z = float.Parse(center[2]);
+            fields.box_collider_center.x = float.Parse(center[0], CultureInfo.InvariantCulture);
+            fields.box_collider_center.y = float.Parse(center[1], CultureInfo.InvariantCulture);
+            fields.box_collider_center.z = float.Parse(center[2], CultureInfo.InvariantCulture);
         }
 
         if (!string.IsNullOrEmpty(arr[1]))
         {
             string[] size = arr[1].Split(new char[] { ',' });
-            fields.box_collider_size.x = float.Parse(size[0]);
-            fields.box_collider_size.y = float.Parse(size[1]);
-            fields.box_collider_size.z = float.Parse(size[2]);
+            fields.box_collider_size.x = float.Parse(size[0], CultureInfo.InvariantCulture);
+            fields.box_collider_size.y = float.Parse(size[1], CultureInfo.InvariantCulture);
+            fields.box_collider_size.z = float.Parse(size[2], CultureInfo.InvariantCulture);
         }
     }
 
@@ -262,19 +264,19 @@ public class ConfigMapObjectData : ConfigBase
         if (!string.IsNullOrEmpty(arr[0]))
         {
             string[] center = arr[0].Split(new char[] { ',' });
-            fields.jump_pad_jpp.delta.x = float.Parse(center[0]);
-            fields.jump_pad_jpp.delta.y = float.Parse(center[1]);
-            fields.jump_pad_jpp.delta.z = float.Parse(center[2]);
+            fields.jump_pad_jpp.delta.x = float.Parse(center[0], CultureInfo.InvariantCulture);
+            fields.jump_pad_jpp.delta.y = float.Parse(center[1], CultureInfo.InvariantCulture);
+            fields.jump_pad_jpp.delta.z = float.Parse(center[2], CultureInfo.InvariantCulture);
         }
 
         if (!string.IsNullOrEmpty(arr[1]))
         {
-            fields.jump_pad_jpp.height = float.Parse(arr[1]);
+            fields.jump_pad_jpp.height = float.Parse(arr[1], CultureInfo.InvariantCulture);
         }
 
         if (!string.IsNullOrEmpty(arr[2]))
         {
-            fields.jump_pad_jpp.duration = float.Parse(arr[2]);
+            fields.jump_pad_jpp.duration = float.Parse(arr[2], CultureInfo.InvariantCulture);
         }
     }
 
@@ -307,9 +309,9 @@ public class ConfigMapObjectData : ConfigBase
         if (!string.IsNullOrEmpty(arr[1]))
         {
             string[] code = arr[1].Split(new char[] { ',' });
-            fields.motion_trigger_distance = float.Parse(code[0]);
-            fields.motion_move_distance = float.Parse(code[1]);
-            fields.motion_speed = float.Parse(code[2]);
+            fields.motion_trigger_distance = float.Parse(code[0], CultureInfo.InvariantCulture);
+            fields.motion_move_distance = float.Parse(code[1], CultureInfo.InvariantCulture);
+            fields.motion_speed = float.Parse(code[2], CultureInfo.InvariantCulture);
         }
     }
 
@@ -347,9 +349,9 @@ public class ConfigMapObjectData : ConfigBase
         if (!string.IsNullOrEmpty(arr[1]))
         {
             string[] code = arr[1].Split(new char[] { ',' });
-            fields.action_trigger_distance = float.Parse(code[0]);
-            fields.action_move_distance = float.Parse(code[1]);
-            fields.action_move_speed = float.Parse(code[2]);
+            fields.action_trigger_distance = float.Parse(code[0], CultureInfo.InvariantCulture);
+            fields.action_move_distance = float.Parse(code[1], CultureInfo.InvariantCulture);
+            fields.action_move_speed = float.Parse(code[2], CultureInfo.InvariantCulture);
         }
     }
 
@@ -376,7 +378,7 @@ public class ConfigMapObjectData : ConfigBase
 
         if (!string.IsNullOrEmpty(arr[1]))
         {
-            fields.anim_trigger_distance = float.Parse(arr[1]);
+            fields.anim_trigger_distance = float.Parse(arr[1], CultureInfo.InvariantCulture);
         }
     }
 
@@ -398,12 +400,12 @@ public class ConfigMapObjectData : ConfigBase
         string[] arr = active.Split(new char[] { ';' });
         if (!string.IsNullOrEmpty(arr[0]))
         {
-            fields.active_distance_min = float.Parse(arr[0]);
+            fields.active_distance_min = float.Parse(arr[0], CultureInfo.InvariantCulture);
         }
 
         if (!string.IsNullOrEmpty(arr[1]))
         {
-            fields.active_distance_max = float.Parse(arr[1]);
+            fields.active_distance_max = float.Parse(arr[1], CultureInfo.InvariantCulture);
         }
     }
 
@@ -444,8 +446,8 @@ public class ConfigMapObjectData : ConfigBase
         if (!string.IsNullOrEmpty(arr[1]))
         {
             string[] code = arr[1].Split(new char[] { ',' });
-            fields.rotation_trigger_distance = float.Parse(code[0]);
-            fields.rotation_angles = float.Parse(code[1]);
+            fields.rotation_trigger_distance = float.Parse(code[0], CultureInfo.InvariantCulture);
+            fields.rotation_angles = float.Parse(code[1], CultureInfo.InvariantCulture);
         }
     }
 
@@ -474,9 +476,9 @@ public class ConfigMapObjectData : ConfigBase
                 }
                 string[] pos = arr[i].Split(new char[] { ',' });
 
-                fields.inst_coords[i].x = float.Parse(pos[0]);
-                fields.inst_coords[i].y = float.Parse(pos[1]);
-                fields.inst_coords[i].z = float.Parse(pos[2]);
+                fields.inst_coords[i].x = float.Parse(pos[0], CultureInfo.InvariantCulture);
+                fields.inst_coords[i].y = float.Parse(pos[1], CultureInfo.InvariantCulture);
+                fields.inst_coords[i].z = float.Parse(pos[2], CultureInfo.InvariantCulture);
             }
         }
     }

@@ -153,16 +153,16 @@ public class GameData
         if (itemId == 20)
         {
             if(GameDef.PlatformId == 6)
-                SetBoxDataNum(40060800, num);
+                SetBoxDataNum(40060800, GetBoxNumById(40060800) + num);
             if(GameDef.PlatformId == 7)
-                SetBoxDataNum(40070800, num);
+                SetBoxDataNum(40070800, GetBoxNumById(40070800) + num);
         }
         else if (itemId == 21)
         {
             if (GameDef.PlatformId == 6)
-                SetBoxDataNum(40060801, num);
+                SetBoxDataNum(40060801, GetBoxNumById(40060801) + num);
             if (GameDef.PlatformId == 7)
-                SetBoxDataNum(40070801, num);
+                SetBoxDataNum(40070801, GetBoxNumById(40070801) + num);
         }
         CheckFragmentExchange(itemId);
         SaveItemDatas();       
@@ -229,16 +229,16 @@ public class GameData
                     if (lists[i].id == 20)
                     {
                         if (GameDef.PlatformId == 6)
-                            SetBoxDataNum(40060800, lists[i].num);
+                            SetBoxDataNum(40060800, GetBoxNumById(40060800) + lists[i].num);
                         if (GameDef.PlatformId == 7)
-                            SetBoxDataNum(40070800, lists[i].num);
+                            SetBoxDataNum(40070800, GetBoxNumById(40070800) + lists[i].num);
                     }
                     else if (lists[i].id == 21)
                     {
                         if (GameDef.PlatformId == 6)
-                            SetBoxDataNum(40060801, lists[i].num);
+                            SetBoxDataNum(40060801, GetBoxNumById(40060801) + lists[i].num);
                         if (GameDef.PlatformId == 7)
-                            SetBoxDataNum(40070801, lists[i].num);
+                            SetBoxDataNum(40070801, GetBoxNumById(40070801) + lists[i].num);
                     }
                     add = true;
                     break;
@@ -1158,14 +1158,13 @@ public class GameData
 		}
 
 		for(int i = 0; i < GetTaskNum(); ++ i) {
-			if(CanTaskReflesh(i)) {
+			if(CanTaskReflesh(i) && ids.Exists(delegate(int id) { return IsTaskConfigRandomable(ConfigDailyQuestDataMgr.Get(id), types); })) {
 				taskSubItemDatas.RemoveAt(i);//不能交换位置，不然会导致领取完成任务的UID错乱（内不会重新赋）
 				while(true)
 				{
 					int rand = Random.Range(0, ids.Count);
 					ConfigDailyQuestData config = ConfigDailyQuestDataMgr.Get(ids[rand]);
-					if (config.open != 0 && !types.Contains(config.type) && 
-						!(config.open_limit != 0 && config.open_limit > 0 &&  GetDungeonTotalStar(config.open_limit) <= 0))//新手引导任务中需要过关任务组的过关任务可能不能随机到
+					if (IsTaskConfigRandomable(config, types))//新手引导任务中需要过关任务组的过关任务可能不能随机到
 					{
 						types.Add(config.type);
 						ids.RemoveAt(rand);
@@ -1177,6 +1176,12 @@ public class GameData
 				}	
 			}
 		}
+    }
+
+    private static bool IsTaskConfigRandomable(ConfigDailyQuestData config, List<int> types)
+    {
+        return config.open != 0 && !types.Contains(config.type) &&
+            !(config.open_limit != 0 && config.open_limit > 0 && GetDungeonTotalStar(config.open_limit) <= 0);
     }
 
     // 奖励是否已领取

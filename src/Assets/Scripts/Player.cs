@@ -940,6 +940,7 @@ public class Player : MonoBehaviour
     public void DropAttack()
     {
         isJump = false;
+        isDropAttack = true;
 
         if (!IsPlayingAnim(AnimDef.DropAttack))
         {

@@ -404,7 +404,7 @@ public class RewardWindow : SingletonWindow<RewardWindow>
 
             //奖励的数量
             int itemCount = pbriServerData.Count;
-            int index = itemCount < 7 ? itemCount - 1 : 6;
+            int index = itemCount < 7 ? itemCount - 1 : initPos.Length - 1;
 
             int i = 0;
             for (i = 0; i < itemCount; ++i)

@@ -88,7 +88,7 @@ public class TaskWindow : SingletonWindow<TaskWindow>
             SetBtnState(BtnTask1, BtnState.HAVE);
         }
 
-        if (!GameData.IsTaskRewardHasGot(1))
+        if (GameData.GetTaskNum() > 1 && !GameData.IsTaskRewardHasGot(1))
         {
             if (GameData.GetTask(1).num >= GameData.GetTask(1).max)
             {
@@ -105,7 +105,7 @@ public class TaskWindow : SingletonWindow<TaskWindow>
             SetBtnState(BtnTask2, BtnState.HAVE);                 
         }
 
-        if (!GameData.IsTaskRewardHasGot(2))
+        if (GameData.GetTaskNum() > 2 && !GameData.IsTaskRewardHasGot(2))
         {
             if (GameData.GetTask(2).num >= GameData.GetTask(2).max)
             {

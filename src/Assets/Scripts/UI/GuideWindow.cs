@@ -453,7 +453,7 @@ public class GuideWindow : SingletonWindow<GuideWindow> {
     private void doFlyingGuide_TriggerType_Background(ConfigGuideData data) {
         setCursorActive();
         Action action = () => {
-            if (mPointGo == null) {
+            if (data.trigger_type == 7 && mPointGo == null) {
                 return;
             }
             

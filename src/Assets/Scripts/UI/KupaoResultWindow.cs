@@ -221,6 +221,8 @@ public class KupaoResultWindow : SingletonWindow<KupaoResultWindow>
     public void Init()
     {
         float skillScore = 0;
+        scoreAdd = 0;
+        goldAdd = 0;
         ConfigKingSkillData config = ConfigKingSkillDataMgr.Get(2, GameData.kingData.king_skill2_lv);          //技能按本身等级计算
         if (config != null)
         {

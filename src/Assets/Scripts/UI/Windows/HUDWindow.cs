@@ -152,8 +152,10 @@ public class HUDWindow : SingletonWindow<HUDWindow>
                     m_sprBar.spriteName = "bg-kupaodkx003";
                     m_sprBarAni.Stop();
                     m_sprBarAni.Play();
-                    m_effect.SetActive(true);
-                    m_effect2.SetActive(false);
+                    if (m_effect != null)
+                        m_effect.SetActive(true);
+                    if (m_effect2 != null)
+                        m_effect2.SetActive(false);
                 }
             }
 

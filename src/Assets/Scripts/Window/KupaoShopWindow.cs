@@ -810,7 +810,6 @@ public class KupaoShopWindow : SingletonWindow<KupaoShopWindow>
 			ConfigItemData configItemData = ConfigItemDataMgr.Get(price_type);
 			PluginRequest.Instance.ConsumeItem(price_type.ToString(), configItemData.name, price, "购买祝福");
 			PluginRequest.Instance.BuyItem(itemId.ToString(), "无尽_购买祝福", 1, price, "钻石", "无尽祝福");
-			GameData.TaskAddSpendDiamond(price);
 		}
 	}
 

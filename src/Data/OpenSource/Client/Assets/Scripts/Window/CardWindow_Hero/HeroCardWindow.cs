@@ -680,6 +680,8 @@ public class HeroCardWindow : SingletonWindow<HeroCardWindow>
         }
         else
         {
+            bool fromFormation = IsHeroFonrmationWindowOpen;
+            int heroId = this.defaultHeroId;
             CloseHeroCard();
 
             SingletonWindow<MainWindow>.Instance.ShowSubWindow(false, null, delegate ()
@@ -688,10 +690,10 @@ public class HeroCardWindow : SingletonWindow<HeroCardWindow>
                 SingletonWindow<MainWindow>.Instance.SetCamera("main_camera");
                 SingletonWindow<MainWindow>.Instance.gm.Init();
             });
-            if (IsHeroFonrmationWindowOpen)
+            if (fromFormation)
             {
                 SingletonWindow<KingWindow>.Instance.Open();
-                SingletonWindow<HeroFormationWindow>.Instance.OpenByCamp(ConfigPlayerDataMgr.Get(this.defaultHeroId).camp, this.defaultHeroId, true);
+                SingletonWindow<HeroFormationWindow>.Instance.OpenByCamp(ConfigPlayerDataMgr.Get(heroId).camp, heroId, true);
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using CodeTitans.JSon;
 
@@ -479,9 +480,10 @@ public class ConfigDungeonData : ConfigBase {
             return;
         }
         IJSonObject obj = new JSonReader().ReadAsJSonObject(monster_parms);
-        float.TryParse(obj["hp"].StringValue, out m_monsterParms.hp);
-        float.TryParse(obj["damage"].StringValue, out m_monsterParms.damage);
-        float.TryParse(obj["defense"].StringValue, out m_monsterParms.defense);
+        float v;
+        if (float.TryParse(obj["hp"].StringValue, NumberStyles.Float, CultureInfo.InvariantCulture, out v)) m_monsterParms.hp = v;
+        if (float.TryParse(obj["damage"].StringValue, NumberStyles.Float, CultureInfo.InvariantCulture, out v)) m_monsterParms.damage = v;
+        if (float.TryParse(obj["defense"].StringValue, NumberStyles.Float, CultureInfo.InvariantCulture, out v)) m_monsterParms.defense = v;
     }
 
     private void InitConditionCompleteValue(Condition targetCondition) {

@@ -106,7 +106,7 @@ public class ConfigDungeonboxDataMgr {
 		randList.Sort((KeyValuePair<int, int> kvp1, KeyValuePair<int, int> kvp2) => { return kvp2.Value - kvp1.Value; });
 		
 		List<ConfigDungeonboxData> result = new List<ConfigDungeonboxData>();
-		for (int i = 0; i < count; i++) {
+		for (int i = 0; i < count && i < randList.Count; i++) {
 			ConfigDungeonboxData data = _dungeonBoxList[randList[i].Key];
 			result.Add(data);
 		}
@@ -138,7 +138,7 @@ public class ConfigDungeonboxDataMgr {
 		randList.Sort((KeyValuePair<int, int> kvp1, KeyValuePair<int, int> kvp2) => { return kvp2.Value - kvp1.Value; });
 		
 		List<ConfigDungeonboxData> result = new List<ConfigDungeonboxData>();
-		for (int i = 0; i < count; i++) {
+		for (int i = 0; i < count && i < randList.Count; i++) {
 			ConfigDungeonboxData data = _finalDungeonBoxList[randList[i].Key];
 			result.Add(data);
 		}

@@ -337,6 +337,9 @@ public class KupaoData : Singleton<KupaoData>
             extraHp = 0f;
             settlementScoreAdd = 0;
             settlementCoinAdd = 0;
+            heroHpAdd = 0;
+            heroAtkAdd = 0;
+            heroDefAdd = 0;
         }
     }
 

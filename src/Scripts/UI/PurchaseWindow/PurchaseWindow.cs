@@ -469,7 +469,7 @@ public class PurchaseWindow : SingletonWindow<PurchaseWindow>
                 }
                 GameData.SetItemNum(1, GameData.GetItemNum(1) - cpd.price / 100);
                 GameData.TaskAddSpendDiamond(cpd.price / 100);
-                PluginRequest.Instance.ConsumeItem("1", "钻石", cpd.price / 100, "购买" + ConfigItemDataMgr.Get(m_gift_data[0].base_id).name);
+                PluginRequest.Instance.ConsumeItem("1", "钻石", cpd.price / 100, "购买" + (m_gift_data != null ? ConfigItemDataMgr.Get(m_gift_data[0].base_id).name : cpd.name));
             }
             //判断是否获得徽章-不做红点处理
             if (cpd.GetGiftItems() != null)

@@ -188,6 +188,8 @@ public class LevelResultWindow : SingletonWindow<LevelResultWindow>
             }
 
             float globalScore = 0f;
+            scoreAdd = 0f;
+            goldAdd = 0f;
             ConfigKingSkillData configKingSkillData = ConfigKingSkillDataMgr.Get(2, GameData.kingData.king_skill2_lv);
             if (configKingSkillData != null)
             {
@@ -271,12 +273,15 @@ public class LevelResultWindow : SingletonWindow<LevelResultWindow>
             datas.Add(itemData);
         }
 
-        datas.Sort((ItemData a, ItemData b) =>
+        System.Random random = new System.Random();
+        for (int i = datas.Count - 1; i > 0; i--)
         {
-            System.Random random = new System.Random();
-            int result = random.Next(-1, 1);
-            return result;
-        });
+            int j = random.Next(i + 1);
+            ItemData tmp = datas[i];
+            datas[i] = datas[j];
+            datas[j] = tmp;
+        }
+        boxList.Clear();
         for (int i = 0; i < datas.Count; i++)
         {
             m_ItemPrefab[i].transform.localPosition = new Vector3(startX + intervalX * (i % 3), startY + intervalY * (i / 3), 0);
@@ -367,6 +372,9 @@ public class LevelResultWindow : SingletonWindow<LevelResultWindow>
     }
     void CheckCurrentDungeonStar()
     {
+        star_1 = 0;
+        star_2 = 0;
+        star_3 = 0;
         if (Module<KupaoModeMgr>.Instance.To<KupaoModeTask>().CheckObjectiveStatus(0))
         {
             star_1 = 1;

@@ -616,6 +616,7 @@ public class HeroPanel
     private GameObject m_choice;
    
     private ConfigPlayerData pData;
+    private List<GameObject> stars = new List<GameObject>();
 
     Vector3[] pos = { new Vector3(-48, -52, 0), new Vector3(-28, -62, 0), new Vector3(-8, -72, 0), new Vector3(12, -72, 0), new Vector3(32, -62, 0), new Vector3(52, -52, 0) };
 
@@ -664,10 +665,15 @@ public class HeroPanel
         int maxStar = 0;
         curStar = cPlayerLv.star;
         maxStar = mPlayerLv.star;
+        for (int i = 0; i < stars.Count; i++)
+            GameObject.Destroy(stars[i]);
+        stars.Clear();
         for (int i = 0; i < curStar; i++)
         {
             GameObject star = Utils.Instantiate(w_star, obj.transform, false);
             GameObject star1 = Utils.Instantiate(b_star, obj.transform, false);
+            stars.Add(star);
+            stars.Add(star1);
             star.name = string.Format("star_{0}", i + 1);
             star.transform.localPosition = pos[i];
 			star1.transform.localPosition = pos[i];
@@ -678,6 +684,7 @@ public class HeroPanel
         for (int i = 0; i < maxStar; i++)
         {
             GameObject star = Utils.Instantiate(b_star, obj.transform, false);
+            stars.Add(star);
             star.transform.localPosition = pos[i];
             star.SetActive(true);
         }

@@ -161,12 +161,16 @@ public static class ConfigPlayerDataMgr
 
     public static int GetPlayerMinID()
     {
-        return Players[0].id;
+        int min = Players[0].id;
+        for (int i = 1; i < Players.Count; i++) min = Math.Min(min, Players[i].id);
+        return min;
     }
     
     public static int GetPlayerMaxID()
     {
-        return Players[Players.Count - 1].id;
+        int max = Players[0].id;
+        for (int i = 1; i < Players.Count; i++) max = Math.Max(max, Players[i].id);
+        return max;
     }
     
     public static int GetPlayerIdByIcon(string icon)
@@ -253,12 +257,16 @@ public static class ConfigPlayerDataMgr
     
     public static int GetHeroMinID()
     {
-        return HeroLists[0].id;
+        int min = HeroLists[0].id;
+        for (int i = 1; i < HeroLists.Count; i++) min = Math.Min(min, HeroLists[i].id);
+        return min;
     }
 
     public static int GetHeroMaxID()
     {
-        return HeroLists[HeroLists.Count - 1].id;
+        int max = HeroLists[0].id;
+        for (int i = 1; i < HeroLists.Count; i++) max = Math.Max(max, HeroLists[i].id);
+        return max;
     }
     
     public static bool IsHero(int heroId)

@@ -178,7 +178,7 @@ public void Init()
 	{
 		string[] strs = randomPositionX.Split(',');
 		Vector3 pos = m_item.transform.position;
-		if (float.TryParse(strs[Utils.Rnd(0, strs.Length)], out pos.x))
+		if (float.TryParse(strs[Utils.Rnd(0, strs.Length)], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out pos.x))
 		{
 			m_item.transform.position = pos;
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ConfigItemConvData :ConfigBase
@@ -20,9 +21,9 @@ public class ConfigItemConvData :ConfigBase
         for (int i = 0; i < infos.Length; ++i)
         {
             string[] posArr = infos[i].Split(',');
-            float.TryParse(posArr[0], out tmpPos.x);
-            float.TryParse(posArr[1], out tmpPos.y);
-            float.TryParse(posArr[2], out tmpPos.z);
+            float.TryParse(posArr[0], NumberStyles.Float, CultureInfo.InvariantCulture, out tmpPos.x);
+            float.TryParse(posArr[1], NumberStyles.Float, CultureInfo.InvariantCulture, out tmpPos.y);
+            float.TryParse(posArr[2], NumberStyles.Float, CultureInfo.InvariantCulture, out tmpPos.z);
             retList.Add(tmpPos);
         }
         return retList;

@@ -86,6 +86,17 @@ public class HeroesTests
     }
 
     [Fact]
+    public void HeroCardOpenedFromTheFormationReturnsThereAfterReachingTheMaxLevel()
+    {
+        var s = Run("click MainWindow/AnchorC/player/BTN-Junzhu\nclick " + King + "Hero/1/bg\nclick HeroFormationWindow/AnchorCenter/btn_levelup\nwait 2\nclick " + Card + "LevelUpPanel/btns/btn_levelup\nshow\n"
+            + "click HeroCardWindow/AnchorTL/Panel/btn_close\nwait 2\n", "{\"id\":2,\"num\":1000},{\"id\":31006,\"num\":10}", ("Player_PlayerDatasFlag", "[{\"id\":11006,\"level\":2}]"));
+        Assert.Contains("HeroCardWindow/AnchorTR/lb_lv label=\"等级3\"", s[0]);
+        Assert.DoesNotContain("HeroCardWindow/AnchorTR/lb_name", s[1]);
+        Assert.Contains("HeroFormationWindow/AnchorCenter/Item(Clone)/lb_name label=\"关羽\"", s[1]);
+        Assert.Contains("HeroFormationWindow/AnchorCenter/Item(Clone)/sp_lv/Label label=\"3\"", s[1]);
+    }
+
+    [Fact]
     public void KingLevelsAndSkillsFromTheExpPoolUntilItRunsShort()
     {
         var s = Run("click MainWindow/AnchorC/player/BTN-Junzhu\nshow\nclick " + King + "BTN-Levelup\nclick " + King + "Detail/NextLv/BTN-Levelup\nclick "

@@ -41,9 +41,9 @@ public class NewSignGiftWindow : SingletonWindow<NewSignGiftWindow>
 
 		int minId = 0;
 		int maxId = 0;
-		GameData.GetDungeonMinMax(ref maxId, ref minId);
+		GameData.GetDungeonMinMax(ref minId, ref maxId);
 
-		if (int.Parse(conStantData.value) >= minId) {		
+		if (int.Parse(conStantData.value) >= maxId) {		
 			ConfigTipsData configTipsData = ConfigTipsDataMgr.Get (10041);
 			MessageBox.Open(configTipsData.caption,
 			                string.Format(configTipsData.content, ConfigDungeonDataMgr.Get(int.Parse(conStantData.value)).name),

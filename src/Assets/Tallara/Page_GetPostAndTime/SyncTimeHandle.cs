@@ -3,10 +3,10 @@ public class SyncTimeHandle : HttpHandleBase
     public override bool Excute(HttpPacketBase packet)
     {
         BusyWindow.Instance.Close();
-        SyncTimePktAck SNtPkt = packet as SyncTimePktAck;
-        if (SNtPkt.error_code != 0)
+        SyncTimePktAck ack = packet as SyncTimePktAck;
+        if (ack.error_code != 0)
             return false;
-        Singleton<Clock>.Instance.SetGameTime(SNtPkt.timestamp);
+        Singleton<Clock>.Instance.SetGameTime(ack.timestamp);
 
         if (SingletonWindow<MonthCardWindow>.Instance != null && SingletonWindow<MonthCardWindow>.Instance.IsOpened)
         {

@@ -55,7 +55,7 @@ public class HeroFormationWindow :  SingletonWindow<HeroFormationWindow>
 			ConfigPlayerLvData lvCfdataMax =  ConfigPlayerLvDataMgr.GetData(m_data.id,ConfigPlayerLvDataMgr.GetMaxLv(m_data.id));
 			
 			int star_num = lvCfdata.star;
-			int star_num2 = lvCfdataMax.star;
+			int star_num_max = lvCfdataMax.star;
 			for(int i = 0; i < star_num;i ++)
 			{
 				GameObject star_item  = Utils.Instantiate(star,m_go.transform,false);
@@ -66,11 +66,11 @@ public class HeroFormationWindow :  SingletonWindow<HeroFormationWindow>
 				star_item.SetActive(true);
 				star_black.SetActive(true);
 			}
-			for(int j = 0; j < star_num2; j++)
+			for(int j = 0; j < star_num_max; j++)
 			{
-				GameObject star_john  =  Utils.Instantiate(blackstar,m_go.transform,false);
-				star_john.transform.localPosition = pos[j];
-				star_john.SetActive(true);
+				GameObject star_black_max  =  Utils.Instantiate(blackstar,m_go.transform,false);
+				star_black_max.transform.localPosition = pos[j];
+				star_black_max.SetActive(true);
 			}
 			star.SetActive(false);
 			blackstar.SetActive(false);

@@ -305,8 +305,8 @@ public class MapWindow : SingletonWindow<MapWindow>
         Transform point = dungeonTr.transform.Find("point");
         Transform star = dungeonTr.transform.Find("star");
         Transform name = dungeonTr.transform.Find("name");
-        Transform isLock = dungeonTr.transform.Find("lock");
-        isLock.gameObject.SetActive(false);
+        Transform lockTr = dungeonTr.transform.Find("lock");
+        lockTr.gameObject.SetActive(false);
         if (max == GameData.dungeonData.cur)
         {
             dungeonTr.GetComponent<UISprite>().color = isOpen ? Color.white : Color.white;

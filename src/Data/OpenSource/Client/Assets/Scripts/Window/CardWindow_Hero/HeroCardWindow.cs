@@ -1805,7 +1805,7 @@ public class HeroCardWindow : SingletonWindow<HeroCardWindow>
                                     MessageBox.Open(data1.caption,
                                         string.Format(data1.content, purData.name,
                                             purData.price / 100, purData.GetFirstItemNum(), nextItemId).Replace("\\n", "\n"),
-                                        string.Format("￥ {0}元", purData.price / 100), null, MessageBox.Mode.Ok, delegate (Array aar2)
+                                        string.Format("￥ {0}元", purData.price / 100), null, MessageBox.Mode.Ok, delegate (Array args)
                                         {
                                             //确定点击响应
                                             ConfigPurchaseDataMgr.CurPurchaseData = purData;

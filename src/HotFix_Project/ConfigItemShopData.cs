@@ -64,8 +64,7 @@ public class ConfigItemShopData : ConfigBase
         IJSonObject obj = new JSonReader().ReadAsJSonObject(item);
         if (obj.Contains("num"))
         {
-            int num = obj["num"].Int32Value;
-            return num;
+            return obj["num"].Int32Value;
         }
         return 1;
     }

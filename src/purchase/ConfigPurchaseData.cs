@@ -102,8 +102,7 @@ public class ConfigPurchaseData : ConfigBase
         IJSonObject jsonObject = reader.ReadAsJSonObject(item);
         if (jsonObject.Contains("num"))
         {
-            int _num = jsonObject["num"].Int32Value;
-            return _num;
+            return jsonObject["num"].Int32Value;
         }
 
         return 0;

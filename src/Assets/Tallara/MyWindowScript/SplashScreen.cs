@@ -17,10 +17,9 @@ public class SplashScreen : MonoBehaviour
     private float _alpha;
     private FadeStatus _status;
 
-    Texture2D LoadSprite(string spriteName)
+    Texture2D LoadTexture(string spriteName)
     {
-        Texture2D tmpSprite = (Texture2D)Resources.Load(string.Format("texture/{0}",spriteName));
-        return tmpSprite;
+        return (Texture2D)Resources.Load(string.Format("texture/{0}",spriteName));
     }
 
 	private void Awake()
@@ -31,13 +30,13 @@ public class SplashScreen : MonoBehaviour
             logoNum = 1;
             if (logoNum == 2)
             {
-                splashSprite.mainTexture = LoadSprite("Logo2");
+                splashSprite.mainTexture = LoadTexture("Logo2");
                 splashSprite.MakePixelPerfect();
                 StartCoroutine(DisplayMMLogo());
             }
             else if (logoNum == 1)
             {
-                splashSprite.mainTexture = LoadSprite("Logo1");
+                splashSprite.mainTexture = LoadTexture("Logo1");
                 splashSprite.MakePixelPerfect();
                 _alpha = 0f;
                 _status = FadeStatus.FadeIn;
@@ -47,7 +46,7 @@ public class SplashScreen : MonoBehaviour
     IEnumerator DisplayMMLogo()
     {
         yield return new WaitForSeconds(1.8f);
-        splashSprite.mainTexture = LoadSprite("Logo1");
+        splashSprite.mainTexture = LoadTexture("Logo1");
         splashSprite.MakePixelPerfect();
         _status = FadeStatus.FadeIn;
     }

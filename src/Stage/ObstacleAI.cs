@@ -532,7 +532,7 @@ protected virtual void UpdateSound()
 		return;
 	}
 
-	AudioManager.PlayAudio((int)m_item.data.hit_soundfx);
+	AudioManager.PlayAudio(m_item.data.hit_soundfx);
 
 	m_soundPlayed = true;
 }

@@ -38,7 +38,7 @@ public class ModifyNamePktFactory : HttpPacketFactory
     {
         return new ModifyNamePktAck
         {
-            is_modify_succeed = json["status_code"].Int32Value == 104
+            is_modify_succeed = json["status_code"].Int32Value == StatusCodeDef.ModifyNameSucceed
 
         };
     }

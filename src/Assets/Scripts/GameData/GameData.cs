@@ -1672,7 +1672,7 @@ public class GameData
 	{
 		List<RankInfo> rankInfos = new List<RankInfo>();
         
-        int num = 0;
+        int num = -1;
         for(int i = 0; i < datas.Count; i++)
         {
 			if (rank == datas[i].rank)
@@ -1682,7 +1682,9 @@ public class GameData
 			}
         }
 		
-        if (num == 0) 
+        if (datas.Count <= 5)
+            return new List<RankInfo>(datas);
+        if (num == -1) 
         {
             for (int i = 0; i < 3; i++)
             {
@@ -1694,7 +1696,7 @@ public class GameData
 				rankInfos.Add(datas[i]);
             }
         }
-        else if (1 <= num && num <= 3)
+        else if (0 <= num && num <= 3)
         {
             for (int i = 0; i < 5; i++)
             {
